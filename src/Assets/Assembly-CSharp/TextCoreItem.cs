@@ -1,0 +1,5 @@
+public class TextCoreItem {
+    public string ID = string.Empty;
+
+    public string text = string.Empty;
+}

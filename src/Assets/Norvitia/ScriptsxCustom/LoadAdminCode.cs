@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class LoadAdminCode : MonoBehaviour
+{
+
+    public GameObject PrefabSpriteLoad;
+    public Transform TransformAnchor;
+    void Start()
+    {
+        GameObject go = (GameObject)Object.Instantiate(PrefabSpriteLoad, Vector3.zero, Quaternion.identity);
+        go.transform.parent = TransformAnchor;
+        go.transform.localPosition = Vector3.zero;
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class HintTarget : object
+{
+	public HintSystem.HINT_TARGET_TYPE hintTargetType;
+	public Card cardTarget;
+	public int indexTarget;
+
+	public HintTarget()
+	{
+		this.indexTarget = -1;
+	}
+}

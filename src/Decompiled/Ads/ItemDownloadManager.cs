@@ -1,0 +1,62 @@
+using System;
+
+public class ItemDownloadManager : DownloadManager
+{
+	public ItemDownloadManager() {}
+
+	public void DownloadBackground(BackgroundItem background)
+	{
+		if ((UnityEngine.Object)background == (UnityEngine.Object)null)
+		{
+			return;
+		}
+		this.DownloadItem(background, Globals.GetAssetBundleUrlConst() + background.GetFilePath(), ".jpg", null, delegate()
+		{
+			this.OnFailedBackground();
+		}, null, delegate(DownloadManagerItem dmi, UnityEngine.Texture2D t)
+		{
+			this.OnGetTextureBackground(dmi, t);
+		});
+	}
+
+	public void OnFailedBackground()
+	{
+		Globals.admin.popupMessageBehaviour.Show(Globals.textManager.GetText("background failed", string.Empty), "cross", false, null);
+	}
+
+	public void OnGetTextureBackground(DownloadManagerItem dmi, UnityEngine.Texture2D t)
+	{
+		if (dmi != null && dmi.dataItem != null && dmi.dataItem is BackgroundItem)
+		{
+			Globals.admin.optionsBehaviour.SelectLoadedBackground(t, dmi.dataItem as BackgroundItem);
+		}
+	}
+
+	public void DownloadCardFrontSet(CardFrontSetItem cardFrontSetItem)
+	{
+		if ((UnityEngine.Object)cardFrontSetItem == (UnityEngine.Object)null)
+		{
+			return;
+		}
+		this.DownloadItem(cardFrontSetItem, Globals.GetAssetBundleUrlConst() + cardFrontSetItem.GetFilePath(), ".png", null, delegate()
+		{
+			this.OnFailedCardFrontSet();
+		}, null, delegate(DownloadManagerItem dmi, UnityEngine.Texture2D t)
+		{
+			this.OnGetTextureCardFrontSet(dmi, t);
+		});
+	}
+
+	public void OnFailedCardFrontSet()
+	{
+		Globals.admin.popupMessageBehaviour.Show(Globals.textManager.GetText("background failed", string.Empty), "cross", false, null);
+	}
+
+	public void OnGetTextureCardFrontSet(DownloadManagerItem dmi, UnityEngine.Texture2D t)
+	{
+		if (dmi != null && dmi.dataItem != null && dmi.dataItem is CardFrontSetItem)
+		{
+			Globals.admin.optionsBehaviour.SelectLoadedCardFrontSet(t, dmi.dataItem as CardFrontSetItem);
+		}
+	}
+}

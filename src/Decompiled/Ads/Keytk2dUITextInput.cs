@@ -1,0 +1,64 @@
+using System;
+
+using UnityEngine;
+
+public class Keytk2dUITextInput : tk2dUITextInput
+{
+	public bool isKey;
+	public bool isName;
+
+	public Keytk2dUITextInput() {}
+
+	public override string Text
+	{
+		get
+		{
+			return base.text;
+		}
+		set
+		{
+			if (base.text != value)
+			{
+				base.text = value;
+				if (this.isKey)
+				{
+					base.text = base.text.Replace(" ", string.Empty);
+					base.text = base.text.ToUpper();
+					if (base.text.Length > base.maxCharacterLength)
+					{
+						base.text = base.text.Substring(0, base.maxCharacterLength);
+					}
+					this.FormatTextForDisplay(base.text);
+				}
+				else if (this.isName)
+				{
+					if (base.text.Length > base.maxCharacterLength)
+					{
+						base.text = base.text.Substring(0, base.maxCharacterLength);
+					}
+					this.FormatTextForDisplay(base.text);
+				}
+				if (base.isSelected)
+				{
+					this.SetCursorPosition();
+				}
+			}
+		}
+	}
+
+	public override void SetCursorPosition()
+	{
+		float num = 1f;
+		float num2 = 0.002f;
+		if (base.inputLabel.anchor == TextAnchor.MiddleLeft || base.inputLabel.anchor == TextAnchor.UpperLeft || base.inputLabel.anchor == TextAnchor.LowerLeft)
+		{
+			num = 2f;
+		}
+		else if (base.inputLabel.anchor == TextAnchor.MiddleRight || base.inputLabel.anchor == TextAnchor.UpperRight || base.inputLabel.anchor == TextAnchor.LowerRight)
+		{
+			num = -2f;
+			num2 = 0.012f;
+		}
+		base.cursor.transform.localPosition = new Vector3(this.inputLabel.transform.localPosition.x + (this.inputLabel.GetComponent<Renderer>().bounds.extents.x + num2) * num, base.cursor.transform.localPosition.y, base.cursor.transform.localPosition.z);
+	}
+}

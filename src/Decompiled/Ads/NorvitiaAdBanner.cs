@@ -1,0 +1,160 @@
+using System;
+using System.Collections;
+using System.IO;
+
+using UnityEngine;
+
+public class NorvitiaAdBanner : MonoBehaviour
+{
+	public Material MaterialBannerAd;
+
+	[HideInInspector]
+	public bool IsReady;
+
+	public const string KEY_ALREADYCLICKED = "BannerAlreadyClicked";
+
+	private WWW downloadingFile;
+
+	[HideInInspector]
+	public string PromoId;
+
+	private string openUrl;
+
+	private string imageUrl;
+
+	public NorvitiaAdBanner()
+	{
+		this.PromoId = string.Empty;
+		this.openUrl = string.Empty;
+		this.imageUrl = string.Empty;
+	}
+
+	public void ButtonClickedAd()
+	{
+		Globals.admin.AnalyticsLogEvent("Banner Ad Clicked", this.PromoId.Trim());
+		this.SetClicked();
+		Application.OpenURL(this.openUrl);
+	}
+
+	public void SetClicked()
+	{
+		string @string = PlayerPrefs.GetString("BannerAlreadyClicked");
+		@string = @string + "|" + this.PromoId;
+		PlayerPrefs.SetString("BannerAlreadyClicked", @string);
+		this.IsReady = false;
+	}
+
+	public void ProcessTextFile(string text)
+	{
+		if (Globals.options.kulKar)
+		{
+			if (NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.MacAppStore)
+			{
+				return;
+			}
+			if (NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.WindowsUniversal)
+			{
+				return;
+			}
+		}
+		string[] array = text.Split(new string[]
+		{
+			"\n"
+		}, StringSplitOptions.None);
+		if (array.GetUpperBound(0) >= 2)
+		{
+			string @string = PlayerPrefs.GetString("BannerAlreadyClicked");
+			this.PromoId = array[0].ToLower();
+			if (!@string.Contains(this.PromoId))
+			{
+				this.openUrl = array[1];
+				this.imageUrl = array[2];
+				if (array.GetUpperBound(0) >= 3 && !string.IsNullOrEmpty(Globals.options.language))
+				{
+					for (int i = 3; i < array.GetUpperBound(0) + 1; i++)
+					{
+						if (array[i].ToLower().Contains(Globals.options.language.ToLower()))
+						{
+							this.imageUrl = array[i].ToLower().Replace(Globals.options.language.ToLower() + "=", string.Empty);
+						}
+					}
+				}
+				if (!string.IsNullOrEmpty(this.imageUrl))
+				{
+					string cachedPath = this.GetCachedPath(this.imageUrl);
+					if (File.Exists(cachedPath))
+					{
+						byte[] data = File.ReadAllBytes(cachedPath);
+						Texture2D texture2D = new Texture2D(1, 1, TextureFormat.RGB24, false);
+						texture2D.LoadImage(data);
+						this.ProcessImageFile(texture2D);
+					}
+					else
+					{
+						base.StartCoroutine(this.DownloadFile(this.imageUrl));
+						base.StartCoroutine(this.WaitForDownloadImage());
+					}
+				}
+			}
+		}
+	}
+
+	private void ProcessImageFile(Texture2D image)
+	{
+		if (this.MaterialBannerAd != null)
+		{
+			this.MaterialBannerAd.mainTexture = image;
+			this.IsReady = true;
+		}
+	}
+
+	private IEnumerator DownloadFile(string file)
+	{
+		this.downloadingFile = new WWW(Globals.GetHttpsUrl(file));
+		yield return this.downloadingFile;
+		yield break;
+	}
+
+	private IEnumerator WaitForDownloadImage()
+	{
+		bool finished = false;
+		while (!finished)
+		{
+			if (this.downloadingFile != null)
+			{
+				yield return new WaitForSeconds(1f);
+				if (this.downloadingFile != null)
+				{
+					if (this.downloadingFile.isDone)
+					{
+						string errorString = this.downloadingFile.error;
+						Texture2D textureNonReadable = (!string.IsNullOrEmpty(errorString)) ? null : this.downloadingFile.textureNonReadable;
+						byte[] bytes = (!string.IsNullOrEmpty(errorString)) ? null : this.downloadingFile.bytes;
+						finished = true;
+						this.downloadingFile = null;
+						if (errorString == null && textureNonReadable != null)
+						{
+							string cachedPath = this.GetCachedPath(this.imageUrl);
+							Directory.CreateDirectory(Path.GetDirectoryName(cachedPath));
+							try
+							{
+								File.WriteAllBytes(cachedPath, bytes);
+							}
+							catch (Exception)
+							{
+							}
+							bytes = null;
+							this.ProcessImageFile(textureNonReadable);
+						}
+					}
+				}
+			}
+		}
+		yield break;
+	}
+
+	private string GetCachedPath(string URL)
+	{
+		return Application.persistentDataPath + "/" + Globals.ExtractWwwFilename(URL);
+	}
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class OptionsItem : MonoBehaviour {
+	public tk2dSlicedSprite SpriteBackground;
+}
