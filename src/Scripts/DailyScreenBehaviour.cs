@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 
 using Norvitia;
-using Norvitia.GUI;
 
 public class DailyScreenBehaviour : NorvitiaPanel
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using DG.Tweening;
 
 using UnityEngine;
-using tk2dRuntime.TileMap;
 
 public class StarsBehaviour : MonoBehaviour
 {

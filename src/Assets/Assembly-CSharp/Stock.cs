@@ -87,7 +87,7 @@ public class Stock : NorvitiaMonoBehaviour, IPointerClickHandler {
     {
         if (ignoreIndex || index == 0)
         {            
-            if (Globals.admin.board.currentScoring == Board.SCORE_TYPE.VEGAS)
+            if (Globals.admin.board.currentScoring == Globals.SCORING_VEGAS)
             {                
                 if (Globals.options.useDraw3 && Globals.admin.board.numStockPasses>=2)
                 {

@@ -46,7 +46,7 @@ public class NorvitiaSave
 		Globals.saveManager.AddSavegameItem(new SavegameItem(key, value), SaveType.Local);
 	}
 
-	public static int GetInt(string key, int defaultValue, SaveType saveType, OverwriteWith overwriteWith)
+	public static int GetInt(string key, int defaultValue, SaveType saveType = SaveType.Local, OverwriteWith overwriteWith = OverwriteWith.CurrentSavetype)
 	{
 		SavegameItem item = null;
 		int returnValue = defaultValue;
@@ -112,7 +112,7 @@ public class NorvitiaSave
 		}
 	}
 	
-	public static float GetFloat(string key, float defaultValue, SaveType saveType, OverwriteWith overwriteWith)
+	public static float GetFloat(string key, float defaultValue, SaveType saveType = SaveType.Local, OverwriteWith overwriteWith = OverwriteWith.CurrentSavetype)
 	{
 		SavegameItem item = null;
 		float returnValue = defaultValue;
@@ -184,7 +184,7 @@ public class NorvitiaSave
 		}
 	}
 	
-	public static string GetString(string key, string defaultValue, SaveType saveType, Func<string,string,string> SpecialMergeFunction = null)
+	public static string GetString(string key, string defaultValue, SaveType saveType = SaveType.Local, Func<string,string,string> SpecialMergeFunction = null)
 	{
 		SavegameItem item = null;
 		string returnValue = defaultValue;
@@ -234,7 +234,7 @@ public class NorvitiaSave
 		
 	}
 	
-	public static bool GetBool(string key, bool defaultValue, SaveType saveType, OverwriteWith overwriteWith)
+	public static bool GetBool(string key, bool defaultValue, SaveType saveType = SaveType.Local, OverwriteWith overwriteWith = OverwriteWith.CurrentSavetype)
 	{
 		SavegameItem item = null;
 		bool returnValue = defaultValue;

@@ -59,7 +59,7 @@ public class FinishedBehaviour : UnityEngine.MonoBehaviour
         Invoke("ProcessStar", 1.0f);
 
         int vegasScorePostGame = Globals.admin.board.numScore;
-        if ((Globals.admin.board.currentScoring == SCORING_METHOD.VEGAS) && Globals.options.vegasCumulative)
+        if ((Globals.admin.board.currentScoring == Globals.SCORING_VEGAS) && Globals.options.vegasCumulative)
         {
             vegasScorePostGame = vegasScorePostGame + Globals.options.vegasScore;
         }
@@ -70,7 +70,7 @@ public class FinishedBehaviour : UnityEngine.MonoBehaviour
         TextResultMoves.text = Globals.admin.board.numMoves.ToString();
         TextResultMoves.maxChars = TextResultMoves.text.Length;
         TextResultMoves.Commit();
-        TextResultScore.text = (Globals.admin.board.currentScoring == SCORING_METHOD.VEGAS) ? Globals.admin.board.GetDollarString(vegasScorePostGame) : vegasScorePostGame.ToString();
+        TextResultScore.text = (Globals.admin.board.currentScoring == Globals.SCORING_VEGAS) ? Globals.admin.board.GetDollarString(vegasScorePostGame) : vegasScorePostGame.ToString();
         TextResultScore.maxChars = TextResultScore.text.Length;
         TextResultScore.Commit();
 
@@ -80,13 +80,13 @@ public class FinishedBehaviour : UnityEngine.MonoBehaviour
         TextBestMoves.text = (Globals.goalManager.BestMoves == 10000) ? "-" : Globals.goalManager.BestMoves.ToString();
         TextBestMoves.maxChars = TextBestMoves.text.Length;
         TextBestMoves.Commit();
-        int highestScore = (Globals.admin.board.currentScoring == SCORING_METHOD.VEGAS) ? Globals.goalManager.BestVegasScore : Globals.goalManager.BestStandardScore;
-        bool isNoScore = (((Globals.admin.board.currentScoring == SCORING_METHOD.VEGAS) && (highestScore == -52)) || ((Globals.admin.board.currentScoring != SCORING_METHOD.VEGAS) && (highestScore == 0)));
-        TextBestScore.text = isNoScore ? "-" : ((Globals.admin.board.currentScoring == SCORING_METHOD.VEGAS) ? Globals.admin.board.GetDollarString(highestScore) : highestScore.ToString());
+        int highestScore = (Globals.admin.board.currentScoring == Globals.SCORING_VEGAS) ? Globals.goalManager.BestVegasScore : Globals.goalManager.BestStandardScore;
+        bool isNoScore = (((Globals.admin.board.currentScoring == Globals.SCORING_VEGAS) && (highestScore == -52)) || ((Globals.admin.board.currentScoring != Globals.SCORING_VEGAS) && (highestScore == 0)));
+        TextBestScore.text = isNoScore ? "-" : ((Globals.admin.board.currentScoring == Globals.SCORING_VEGAS) ? Globals.admin.board.GetDollarString(highestScore) : highestScore.ToString());
         TextBestScore.maxChars = TextBestScore.text.Length;
         TextBestScore.Commit();
 
-        if (Globals.admin.board.currentScoring == SCORING_METHOD.NONE)
+        if (Globals.admin.board.currentScoring == Globals.SCORING_NONE)
         {
             TextResultScore.gameObject.SetActive(false);
             TextBestScore.gameObject.SetActive(false);
@@ -135,7 +135,7 @@ public class FinishedBehaviour : UnityEngine.MonoBehaviour
             StarBestMoves.gameObject.SetActive(false);
         }
 
-        if (Globals.admin.board.currentScoring == SCORING_METHOD.NONE)
+        if (Globals.admin.board.currentScoring == Globals.SCORING_NONE)
         {
             StarBestScore.gameObject.SetActive(false);
         }

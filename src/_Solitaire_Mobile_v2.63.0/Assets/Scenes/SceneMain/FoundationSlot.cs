@@ -35,12 +35,12 @@ public class FoundationSlot : NorvitiaMonoBehaviour, IDropHandler
                     }
                     else
                     {
-                        d.FlyCard(d.currentPosition, null);
+                        d.FlyCard(d.currentPosition, null, false, false, false);
                     }
                 }
                 else
                 {
-                    d.FlyCard(d.currentPosition, null);
+                    d.FlyCard(d.currentPosition, null, false, false, false);
                 }
             }
         }
