@@ -9,6 +9,7 @@ public class NorvitiaPlatform
 		Amazon = 2,
 		PC = 3,
 		MacAppStore = 4,
+		Android = 5,
 		Web = 6,
 		WindowsUniversal = 7,
         AmazonUnderground = 8,
@@ -56,7 +57,10 @@ public class NorvitiaPlatform
 
 	void InitIOS()
 	{
-
+		if (Globals.loadAdmin.prefabPlatformiOS != null)
+		{
+			GameObject.DontDestroyOnLoad((GameObject)GameObject.Instantiate(Globals.loadAdmin.prefabPlatformiOS));
+		}
 	}
 
 	void InitAndroid()

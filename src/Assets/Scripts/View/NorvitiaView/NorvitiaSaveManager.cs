@@ -77,6 +77,10 @@ public class NorvitiaSaveManager
 		string encodedString = Json.encode(this.ListSaveItems);
 		string encryptedString = kEncryption.Encrypt(encodedString, ENCRYPT_KEY);
 		PlayerPrefs.SetString(SAVE_KEY, encryptedString);
+		if (NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.iOS || NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.MacAppStore)
+		{
+			iCloudBinding.setString(SAVE_KEY, GetSaveAsString());
+		}
 	}
 
 	public string GetSaveAsString()
