@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -17,7 +18,7 @@ public static class Program {
 			options = PlayerOptions.Parse(args);
 		} catch (ArgumentException e) {
 			Console.Error.WriteLine(e.Message);
-			Console.Error.WriteLine("usage: Player [--platform iOS|GooglePlay|Amazon|PC|MacAppStore|Web|WindowsUniversal] [--data DIR] [--internet none|mobile|wifi] [--script FILE]");
+			Console.Error.WriteLine("usage: Player [--platform iOS|GooglePlay|Amazon|PC|MacAppStore|Web|WindowsUniversal] [--data DIR] [--internet none|mobile|wifi] [--feed URL] [--icloud FILE] [--script FILE]");
 			return 2;
 		}
 		GamePlayer player = new GamePlayer();
@@ -38,6 +39,7 @@ public class PlayerOptions {
 	public NorvitiaPlatform.PlatformType Platform = NorvitiaPlatform.PlatformType.GooglePlay;
 	public string DataDir;
 	public string Script;
+	public string Feed, ICloud; // feed address (OnlineSetup), shared iCloud store file
 	public NetworkReachability Internet = NetworkReachability.ReachableViaLocalAreaNetwork;
 
 	public static PlayerOptions Parse(params string[] args) {
@@ -50,6 +52,8 @@ public class PlayerOptions {
 					break;
 				case "--data": o.DataDir = value; break;
 				case "--script": o.Script = value; break;
+				case "--feed": o.Feed = value; break;
+				case "--icloud": o.ICloud = Path.GetFullPath(value); break;
 				case "--internet":
 					switch (value.ToLowerInvariant()) {
 						case "none": o.Internet = NetworkReachability.NotReachable; break;
@@ -81,6 +85,7 @@ public class GamePlayer {
 			Application.persistentDataPath = Path.GetFullPath(options.DataDir);
 		}
 		Application.internetReachability = options.Internet;
+		OnlineSetup.Apply(options);
 		NorvitiaPlatform.platformType = options.Platform;
 		switch (options.Platform) {
 			case NorvitiaPlatform.PlatformType.iOS: Application.platform = RuntimePlatform.IPhonePlayer; break;
@@ -97,13 +102,40 @@ public class GamePlayer {
 		EngineLoop.RunSeconds(4f); // the first deal lands
 	}
 
-	// Static fields of the game assembly back to their first values, as in a new process.
-	static void ResetGameStatics() {
+	// The game assembly's static fields as a new process has them (taken before the first start), put back at each start.
+	static readonly List<KeyValuePair<FieldInfo, object>> firstStatics = TakeStatics();
+
+	static List<KeyValuePair<FieldInfo, object>> TakeStatics() {
+		var list = new List<KeyValuePair<FieldInfo, object>>();
 		foreach (Type t in typeof(Admin).Assembly.GetTypes()) {
 			if (t.ContainsGenericParameters || t.Name.StartsWith("<")) continue;
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				if (!f.IsLiteral && !f.IsInitOnly && !f.Name.Contains("<")) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-			if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+				if (f.IsLiteral) continue;
+				object v = f.GetValue(null);
+				if (v is IList l) v = new ArrayList(l);
+				else if (v is IDictionary d) v = new Hashtable(d);
+				list.Add(new KeyValuePair<FieldInfo, object>(f, v));
+			}
+		}
+		return list;
+	}
+
+	static void ResetGameStatics() {
+		foreach (var kv in firstStatics) {
+			FieldInfo f = kv.Key;
+			object now = f.GetValue(null), first = kv.Value;
+			if (now is IList l && first is ArrayList items && !(now is Array)) {
+				l.Clear();
+				foreach (object o in items) l.Add(o);
+			} else if (now is IDictionary d && first is Hashtable pairs) {
+				d.Clear();
+				foreach (DictionaryEntry e in pairs) d.Add(e.Key, e.Value);
+			} else if (!f.IsInitOnly) {
+				if (first is ArrayList a) first = a.ToArray(f.FieldType.GetElementType());
+				else if (first != null && !(first is string) && !first.GetType().IsValueType && !(first is Delegate) && first.GetType().GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null)
+					first = Activator.CreateInstance(first.GetType(), true);
+				f.SetValue(null, first);
+			}
 		}
 	}
 
@@ -158,6 +190,8 @@ public class GamePlayer {
 		for (Transform t = go.transform; t != null; t = t.parent) {
 			tk2dUIItem item = t.GetComponent<tk2dUIItem>();
 			if (item != null && item.isActiveAndEnabled) { item.SimulateClick(); return; }
+			tk2dUIToggleControl toggle = t.GetComponent<tk2dUIToggleControl>();
+			if (toggle != null && toggle.isActiveAndEnabled) { toggle.ButtonToggle(); return; }
 			if (ExecuteEvents.Execute(t.gameObject, NewPointer(), ExecuteEvents.pointerClickHandler)) return;
 		}
 		Say(name + " takes no taps");
@@ -201,7 +235,7 @@ public class GamePlayer {
 
 	static bool IsClickable(GameObject g) {
 		for (Transform t = g.transform; t != null; t = t.parent)
-			if (t.GetComponent<tk2dUIItem>() != null || t.GetComponent<IPointerClickHandler>() != null) return true;
+			if (t.GetComponent<tk2dUIItem>() != null || t.GetComponent<tk2dUIToggleControl>() != null || t.GetComponent<IPointerClickHandler>() != null) return true;
 		return false;
 	}
 

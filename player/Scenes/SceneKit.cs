@@ -9,10 +9,6 @@ public static class SceneKit {
 		return go;
 	}
 
-	public static T Add<T>(GameObject go) where T : Component {
-		return go.AddComponent<T>();
-	}
-
 	public static T Add<T>(GameObject parent, string name, float x = 0f, float y = 0f, float z = 0f) where T : Component {
 		return Child(parent, name, x, y, z).AddComponent<T>();
 	}

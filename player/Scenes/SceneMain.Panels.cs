@@ -267,7 +267,7 @@ public static partial class SceneMain {
 		DailyScreenBehaviour d = MainPanel<DailyScreenBehaviour>("PanelMainDaily", -25f, "DAILY CHALLENGE");
 		admin.dailyScreenBehaviour = d;
 		admin.transformPanelMainDaily = d.transform;
-		GameObject cal = SceneKit.Child(d.gameObject, "Calendar");
+		GameObject cal = d.gameObject;
 		d.SpritePreviousMonth = PanelButton(cal, d, "ButtonPreviousMonth", -240f, 215f, null, "arrow-left").GetComponent<tk2dBaseSprite>();
 		d.TextCurrentMonth = SceneKit.Text(cal, "TextCurrentMonth", -60f, 215f);
 		d.SpriteNextMonth = PanelButton(cal, d, "ButtonNextMonth", 240f, 215f, null, "arrow-right").GetComponent<tk2dBaseSprite>();

@@ -182,10 +182,9 @@ public static partial class SceneMain {
 	}
 
 	static tk2dTextMesh Text(string name, int i, out tk2dTextMesh shadow) {
-		tk2dTextMesh text = SceneKit.Text(null, name, 0f, 0f, string.Empty);
+		tk2dTextMesh text = SceneKit.Text(null, name, 0f, 0f);
 		SceneKit.Anchor(text.gameObject, SceneKit.Place(H.Right, V.Upper, -110f, -40f - 40f * i), SceneKit.Place(H.Center, V.Upper, -200f + 200f * i, -20f));
-		shadow = SceneKit.Text(text.gameObject, name + "Shadow", 2f, -2f, string.Empty);
-		shadow.transform.localPosition = new Vector3(2f, -2f, 0.1f);
+		shadow = SceneKit.Text(text.gameObject, name + "Shadow", 2f, -2f);
 		shadow.color = new Color(0f, 0f, 0f, 0.5f);
 		return text;
 	}

@@ -1,6 +1,6 @@
 // Stand-in for the app stores' billing (Google Play, Amazon, Apple, Windows Store) behind NorvitiaIapSystem: there is no store here,
 // so it answers unpaid: nothing is owned, no price is known, a purchase or a restore ends with nothing bought.
-// Only a test may set AnswerPaidForTests; then a purchase is paid and owned until the process ends.
+// Only a test may set AnswerPaidForTests; then a purchase is paid and owned (the player's start clears both, as a new process would).
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,8 +12,6 @@ public class NorvitiaIapSystem
 	public static NorvitiaIapSystem Instance = new NorvitiaIapSystem();
 	public static bool AnswerPaidForTests = false;
 	public static List<string> owned = new List<string>();
-
-	static NorvitiaIapSystem() { EngineLoop.Resetting += () => { AnswerPaidForTests = false; owned.Clear(); }; }
 
 	public void Setup(NorvitiaPlatform platform)
 	{
