@@ -267,16 +267,16 @@ public static partial class SceneMain {
 		DailyScreenBehaviour d = MainPanel<DailyScreenBehaviour>("PanelMainDaily", -25f, "DAILY CHALLENGE");
 		admin.dailyScreenBehaviour = d;
 		admin.transformPanelMainDaily = d.transform;
-		GameObject cal = d.gameObject;
-		d.SpritePreviousMonth = PanelButton(cal, d, "ButtonPreviousMonth", -240f, 215f, null, "arrow-left").GetComponent<tk2dBaseSprite>();
-		d.TextCurrentMonth = SceneKit.Text(cal, "TextCurrentMonth", -60f, 215f);
-		d.SpriteNextMonth = PanelButton(cal, d, "ButtonNextMonth", 240f, 215f, null, "arrow-right").GetComponent<tk2dBaseSprite>();
+		GameObject p = d.gameObject;
+		d.SpritePreviousMonth = PanelButton(p, d, "ButtonPreviousMonth", -240f, 215f, null, "arrow-left").GetComponent<tk2dBaseSprite>();
+		d.TextCurrentMonth = SceneKit.Text(p, "TextCurrentMonth", -60f, 215f);
+		d.SpriteNextMonth = PanelButton(p, d, "ButtonNextMonth", 240f, 215f, null, "arrow-right").GetComponent<tk2dBaseSprite>();
 		for (int i = 0; i < 7; i++) {
-			typeof(DailyScreenBehaviour).GetField("TextHeaderDay" + (i + 1)).SetValue(d, SceneKit.Text(cal, "TextHeaderDay" + (i + 1), -240f + 80f * i, 170f));
+			typeof(DailyScreenBehaviour).GetField("TextHeaderDay" + (i + 1)).SetValue(d, SceneKit.Text(p, "TextHeaderDay" + (i + 1), -240f + 80f * i, 170f));
 		}
 		d.AllDays = new DailyScreenItem[42];
 		for (int i = 0; i < 42; i++) {
-			GameObject day = ClickItem(cal, "Day-" + i.ToString("00"), -240f + 80f * (i % 7), 125f - 50f * (i / 7), new Vector3(76f, 46f, 1f));
+			GameObject day = ClickItem(p, "Day-" + i.ToString("00"), -240f + 80f * (i % 7), 125f - 50f * (i / 7), new Vector3(76f, 46f, 1f));
 			DailyScreenItem item = day.AddComponent<DailyScreenItem>();
 			item.background = SceneKit.Sprite(day, "SpriteBackground", "day", 0f, 0f, 0.1f);
 			item.text = SceneKit.Text(day, "Text", 0f, 0f);
@@ -284,10 +284,10 @@ public static partial class SceneMain {
 			item.star.gameObject.SetActive(false);
 			d.AllDays[i] = item;
 		}
-		d.TextLabelThisMonth = SceneKit.Text(cal, "TextLabelThisMonth", -280f, -180f);
-		d.anchorSpriteThisMonth = StarAfter(cal, "SpriteStarThisMonth", d.TextLabelThisMonth, SceneKit.Place(H.Center, V.Middle, -260f, -180f), SceneKit.Place(H.Center, V.Middle, -260f, -180f));
-		d.TextLabelAllMonths = SceneKit.Text(cal, "TextLabelAllMonths", 60f, -180f);
-		PanelButton(cal, d, "ButtonPlay", 0f, -250f, "PLAY");
+		d.TextLabelThisMonth = SceneKit.Text(p, "TextLabelThisMonth", -280f, -180f);
+		d.anchorSpriteThisMonth = StarAfter(p, "SpriteStarThisMonth", d.TextLabelThisMonth, SceneKit.Place(H.Center, V.Middle, -260f, -180f), SceneKit.Place(H.Center, V.Middle, -260f, -180f));
+		d.TextLabelAllMonths = SceneKit.Text(p, "TextLabelAllMonths", 60f, -180f);
+		PanelButton(p, d, "ButtonPlay", 0f, -250f, "PLAY");
 	}
 
 	static void BuildFinished(Admin admin) {
