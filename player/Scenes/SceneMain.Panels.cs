@@ -231,7 +231,7 @@ public static partial class SceneMain {
 		g.TextStatsHeaders.anchor = TextAnchor.UpperLeft;
 		g.TextStatsScores = SceneKit.Text(stats, "TextStatsScores", 280f, 0f);
 		g.TextStatsScores.anchor = TextAnchor.UpperRight;
-		PanelButton(stats, g, "ButtonResetStats", 0f, -1110f, "RESET STATS");
+		SceneKit.Anchor(PanelButton(g.GoStats, g, "ButtonResetStats", 0f, 0f, "RESET STATS"), SceneKit.Place(H.Right, V.Lower, -140f, 50f), SceneKit.Place(H.Right, V.Lower, -140f, Admin.BAR_MENU_HEIGHT + 50f));
 
 		// The goal item prefab: GoalList spawns one for each goal from PoolMain.
 		GameObject item = new GameObject("GoalItem");

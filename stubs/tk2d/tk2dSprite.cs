@@ -3,6 +3,7 @@
 // (MeshFilter + Renderer) whose bounds are its size: 100x100 units for every sprite definition, the dimensions for a sliced sprite.
 using UnityEngine;
 
+[System.Serializable]
 public class tk2dSpriteDefinition
 {
 	public string name;
