@@ -92,6 +92,7 @@ public class GamePlayer {
 			case NorvitiaPlatform.PlatformType.GooglePlay:
 			case NorvitiaPlatform.PlatformType.Amazon: Application.platform = RuntimePlatform.Android; break;
 			case NorvitiaPlatform.PlatformType.MacAppStore: Application.platform = RuntimePlatform.OSXPlayer; break;
+			default: Application.platform = RuntimePlatform.LinuxPlayer; break;
 		}
 		UnityEngine.Screen.SetResolution(Width, Height, true);
 		UnityEngine.Screen.orientation = ScreenOrientation.LandscapeLeft;

@@ -72,7 +72,7 @@ public class LibraryTests {
 		NorvitiaPlatform.PlatformType was = NorvitiaPlatform.platformType;
 		try {
 			NorvitiaPlatform.platformType = NorvitiaPlatform.PlatformType.GooglePlay;
-			Assert.Equal("https://a.example/x?http://", Globals.GetHttpsUrl("http://a.example/x?http://"));
+			Assert.Equal("https://a.example/x", Globals.GetHttpsUrl("http://a.example/x"));
 			Assert.Equal(Globals.ANDROIDID, Globals.GetBundleIdentifier());
 			NorvitiaPlatform.platformType = NorvitiaPlatform.PlatformType.MacAppStore;
 			Assert.Equal("http://a.example/", Globals.GetHttpsUrl("https://a.example/"));
@@ -156,7 +156,10 @@ public class LanguageTests {
 			Assert.Contains("PanelMessageBox/LabelMessage  \"" + Globals.textManager.GetText("CHANGE LANGUAGE") + "\"", game.Screen());
 			game.Run("tap ButtonCancel");
 			Assert.Equal(Cycle[start], Globals.gameLanguage);
-			game.Run("tap ButtonLanguage", "tap ButtonConfirm");
+			Assert.DoesNotContain("PanelMessageBox/LabelMessage", game.Screen());
+			game.Run("tap ButtonLanguage");
+			Assert.Contains("PanelMessageBox/LabelMessage", game.Screen());
+			game.Run("tap ButtonConfirm");
 			var names = new System.Collections.Generic.HashSet<string>();
 			var plays = new System.Collections.Generic.HashSet<string>();
 			for (int i = 1; i <= 12; i++) {

@@ -17,7 +17,7 @@ public static class Base36 {
             }
             long result = 0L;
             for (int i = 0; i < value.Length; i++) {
-                result += Digits.IndexOf(value[i]) * (long)Mathf.Pow(Digits.Length, value.Length - i - 1);
+                result += Digits.IndexOf(value[i]) * (long)Math.Pow(Digits.Length, value.Length - i - 1);
             }
             return (!isNegative) ? result : (result * -1);
         } catch (Exception) {

@@ -1,0 +1,279 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Prime31;
+using UnityEngine;
+using Xunit;
+
+// Jobs 17, 22-27, 29: the feed, downloads, store, reminders, rate prompt, analytics, ads and the deal upload, through the player.
+public class OnlineTests {
+	// Every popup, message box and waiting panel text that shows while the commands run, frame by frame.
+	static List<string> Shown(Game game, params string[] commands) {
+		var seen = new List<string>();
+		tk2dTextMesh waiting = Globals.admin.buyBehaviour.PanelWaiting.transform.Find("LabelWaiting").GetComponent<tk2dTextMesh>();
+		Action look = () => {
+			foreach (tk2dTextMesh t in new[] { Globals.admin.popupMessageBehaviour.LabelMessage, Globals.admin.messageBoxBehaviour.LabelMessage, waiting })
+				if (t.gameObject.activeInHierarchy && !seen.Contains(t.text)) seen.Add(t.text);
+		};
+		EngineLoop.Frame += look;
+		try { game.Run(commands); } finally { EngineLoop.Frame -= look; }
+		return seen;
+	}
+
+	// Wins the game on the board the way Autocomplete ends one: its button (shown once every card is open) is tapped.
+	static void Win(Game game) {
+		Globals.admin.goButtonAutoComplete.SetActive(true);
+		game.Run("wait 3", "tap ButtonAutoComplete");
+		for (int i = 0; i < 30 && !Globals.admin.TransformPanelFinishedWindow.gameObject.activeSelf; i++) game.Run("wait 1");
+		Assert.True(Globals.admin.TransformPanelFinishedWindow.gameObject.activeSelf);
+	}
+
+	static int Count(string text, string part) { return text.Split(part).Length - 1; }
+
+	// A web server on a free port of 127.0.0.1 that keeps "path body" of each request and answers with the status given.
+	sealed class Server : IDisposable {
+		readonly HttpListener listener = new HttpListener();
+		public readonly List<string> Requests = new List<string>();
+		public readonly string Address;
+
+		public Server(int status) {
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			Address = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+			probe.Stop();
+			listener.Prefixes.Add(Address);
+			listener.Start();
+			Serve(status);
+		}
+
+		async void Serve(int status) {
+			try {
+				while (true) {
+					HttpListenerContext c = await listener.GetContextAsync();
+					lock (Requests) Requests.Add(c.Request.Url.AbsolutePath + " " + new StreamReader(c.Request.InputStream).ReadToEnd());
+					c.Response.StatusCode = status;
+					c.Response.Close();
+				}
+			} catch (Exception) {}
+		}
+
+		public void Dispose() { listener.Close(); }
+	}
+
+	// Runs the body with UNITY_WWW_MAP sending these address prefixes elsewhere ahead of the player's own mapping; puts the variable back after.
+	static void Mapped(string rules, Action body) {
+		string old = Environment.GetEnvironmentVariable("UNITY_WWW_MAP");
+		Environment.SetEnvironmentVariable("UNITY_WWW_MAP", null);
+		OnlineSetup.Apply(new PlayerOptions());
+		Environment.SetEnvironmentVariable("UNITY_WWW_MAP", rules + ";" + Environment.GetEnvironmentVariable("UNITY_WWW_MAP"));
+		try { body(); } finally { Environment.SetEnvironmentVariable("UNITY_WWW_MAP", old); }
+	}
+
+	// Job 17: a downloadable background and card front download with the popups, are used, cached, and come from the cache on the next start;
+	// no internet: the message; mobile data: asked first.
+	[Fact]
+	public void DownloadableDesignsAreCachedAndReused() {
+		using (Game game = new Game()) {
+			Assert.Equal(new[] { "Downloading...", "Download complete!" }, Shown(game, "tap ButtonMenu", "tap ButtonOptions", "tap ScBackground-02"));
+			game.Run("tap ButtonMenu", "tap ButtonOptions", "tap CardFront-1");
+			Assert.Equal(1, Globals.options.cardFrontSet);
+			Assert.Equal("ScBackground-02", Globals.options.background);
+			Assert.True(File.Exists(Path.Combine(game.Data, "backgrounds", "ScBackground-02.bin")));
+			Assert.True(File.Exists(Path.Combine(game.Data, "cardfronts", "cardfront-1.bin")));
+			game.Run("quit");
+			using (Game again = new Game(game.Data, "--internet", "none")) {
+				Assert.Equal("ScBackground-02", Globals.admin.optionsBehaviour.CurrentBackgroundItem.Background);
+				Assert.Equal(100, Globals.admin.scDataBackground.inst.materialInsts[0].mainTexture.width);
+				Assert.Equal(new[] { "No internet connection. Connect to download this design." }, Shown(again, "tap ButtonMenu", "tap ButtonOptions", "tap ScBackground-03"));
+			}
+		}
+		using (Game mobile = new Game(null, "--internet", "mobile")) {
+			Assert.Equal(new[] { "Download this design over mobile data?", "Downloading...", "Download complete!" },
+				Shown(mobile, "tap ButtonMenu", "tap ButtonOptions", "tap ScBackground-03", "tap ButtonConfirm"));
+			Assert.Equal("ScBackground-03", Globals.options.background);
+		}
+	}
+
+	// DownloadManager: a failing address is tried again MAX_RETRIES times, then the failure popup; nothing is cached or used.
+	[Fact]
+	public void FailingDownloadRetriesThenFails() {
+		using (Server server = new Server(404))
+			Mapped("https://cdn.example/app/assets/solitaireepic/=" + server.Address, () => {
+				using (Game game = new Game()) {
+					var shown = Shown(game, "tap ButtonMenu", "tap ButtonOptions", "tap ScBackground-02", "wait 3");
+					Assert.Equal(new[] { "Downloading...", "Download failed. Please try again later." }, shown);
+					Assert.Equal(1 + DownloadManager.MAX_RETRIES, server.Requests.Count(r => r.StartsWith("/backgrounds/ScBackground-02.jpg")));
+					Assert.Equal("ScBackground-01", Globals.options.background);
+					Assert.False(File.Exists(Path.Combine(game.Data, "backgrounds", "ScBackground-02.bin")));
+				}
+			});
+	}
+
+	// Job 22: the feed's values reach OnlineOptions and are saved; the house banner gets ready, shows on the Finished panel, a tap opens its address once.
+	[Fact]
+	public void FeedAndHouseBanner() {
+		using (Game game = new Game()) {
+			Assert.Equal(2, OnlineOptions.showrating);
+			Assert.Equal(300, OnlineOptions.numsecsadnewgame);
+			Assert.Equal("b", OnlineOptions.abtest);
+			Assert.True(Globals.admin.norvitiaAdBanner.IsReady);
+			Globals.options.groupShowAds = 1;
+			Win(game);
+			game.Run("tap ButtonNorvitiaBannerAd", "tap ButtonNorvitiaBannerAd");
+			Assert.Equal(new[] { "https://www.norvitia.example/solitaireepic" }, Application.OpenedUrls);
+			game.Run("quit");
+			using (Game offline = new Game(game.Data, "--internet", "none")) {
+				Assert.Equal(2, OnlineOptions.showrating);
+				Assert.Equal(300, OnlineOptions.numsecsadnewgame);
+				Assert.False(Globals.admin.norvitiaAdBanner.IsReady);
+			}
+		}
+	}
+
+	// Job 23: Upgrade and Restore end unpaid with the waiting panel gone; a paid answer sets the Platinum flag and hides the upgrade.
+	[Fact]
+	public void UpgradeAndRestore() {
+		using (Game game = new Game()) {
+			Globals.options.groupShowAds = 1;
+			game.Run("tap ButtonMenu", "tap ButtonOptions");
+			Assert.Equal(new[] { "Please wait..." }, Shown(game, "tap ButtonUpgrade", "wait 1", "tap ButtonRestore", "wait 1"));
+			Assert.Contains("Store: not paid solitaireepic.pack1", game.Output);
+			Assert.Contains("Store: nothing to restore", game.Output);
+			Assert.False(Globals.admin.buyBehaviour.PanelWaiting.activeSelf);
+			Assert.False(Globals.options.kulKar);
+			Assert.Contains("ButtonUpgrade", game.Screen());
+			NorvitiaIapSystem.AnswerPaidForTests = true; // the player's start sets it back
+			Assert.Equal(new[] { "Please wait...", "Thank you for your purchase!" }, Shown(game, "tap ButtonUpgrade", "tap ButtonConfirm"));
+			Assert.True(Globals.options.kulKar);
+			Assert.False(Globals.admin.buyBehaviour.PanelWaiting.activeSelf);
+			Assert.DoesNotContain("ButtonUpgrade", game.Screen());
+		}
+	}
+
+	// Job 24: weekly reminders at start, a daily-challenge one after a daily win, none once the option is off.
+	[Fact]
+	public void Reminders() {
+		using (Game game = new Game()) {
+			Assert.Equal(new[] { 7, 10, 14 }, EtceteraAndroid.scheduled.Select(n => (int)Math.Round(n.secondsFromNow / 86400.0)));
+			Assert.All(EtceteraAndroid.scheduled, n => Assert.Equal("notification weekly", n.extraData));
+			game.Run("tap ButtonMenu", "tap ButtonPlay", "tap ButtonDaily", "tap PanelMainDaily/ButtonPlay");
+			Win(game);
+			Assert.Single(EtceteraAndroid.scheduled, n => n.extraData == "notification daily");
+			game.Run("tap PanelFinishedWindow/ButtonClose", "tap ButtonMenu", "tap ButtonOptions", "tap CheckboxNotifications", "tap ButtonMenu", "tap ButtonOptions");
+			Assert.Empty(EtceteraAndroid.scheduled);
+			game.Run("quit");
+			game.Start();
+			Assert.Empty(EtceteraAndroid.scheduled);
+		}
+	}
+
+	// Job 25: on a rate build the prompt comes after every showrating-th won game; yes opens the store page.
+	[Fact]
+	public void RatePrompt() {
+		using (Game game = new Game()) {
+			Win(game);
+			Assert.False(Globals.admin.messageBoxBehaviour.gameObject.activeSelf);
+			game.Run("tap ButtonNew");
+			Win(game);
+			Assert.Contains("Would you like to rate it?", Globals.admin.messageBoxBehaviour.LabelMessage.text);
+			game.Run("tap ButtonConfirm");
+			Assert.Equal(new[] { "market://details?id=" + Globals.ANDROIDID }, Application.OpenedUrls);
+			Assert.True(Globals.options.didRate);
+		}
+		using (Game pc = new Game(null, "--platform", "PC")) {
+			Win(pc);
+			pc.Run("tap ButtonNew");
+			Win(pc);
+			Assert.False(Globals.admin.messageBoxBehaviour.gameObject.activeSelf);
+		}
+	}
+
+	// Job 26: analytics events are printed for the first launch, platform, ads group, a won game and a purchase.
+	[Fact]
+	public void AnalyticsEvents() {
+		using (Game game = new Game()) {
+			Assert.Contains("Analytics: NorvitiaPlatform {Parameter=GooglePlay}", game.Output);
+			Assert.Contains("Flurry event Group Show Ads Parameter=", game.Output);
+			Win(game);
+			Assert.Contains("Analytics: Completed Game {GameType=RANDOM, DealType=Deal-1", game.Output);
+			Globals.options.groupShowAds = 1;
+			NorvitiaIapSystem.AnswerPaidForTests = true;
+			game.Run("tap ButtonMenu", "tap ButtonOptions", "tap ButtonUpgrade", "wait 2");
+			Assert.Contains("Analytics: Purchased Pack {Parameter=solitaireepic.pack1}", game.Output);
+			game.Run("quit");
+			int from = game.Output.Length;
+			game.Start();
+			Assert.DoesNotContain("NorvitiaPlatform", game.Output.Substring(from));
+		}
+	}
+
+	// Job 27: an interstitial on every numgamesadnewgame-th new game once numsecsadnewgame have passed; never for Platinum or the group without ads.
+	[Fact]
+	public void InterstitialOnNewGames() {
+		using (Game game = new Game()) {
+			Globals.options.groupShowAds = 1; // the A/B group drawn at the first launch: with ads
+			game.Run("quit");
+			game.Start();
+			string[] newGame = { "tap ButtonMenu", "tap ButtonPlay", "tap ButtonRandom" };
+			string shown = game.Run(newGame.Concat(newGame).ToArray());
+			Assert.Equal(1, Count(shown, "Ads: interstitial shown"));
+			Assert.True(Globals.admin.transformPanelNorvitiaAdInterstitial.gameObject.activeSelf);
+			game.Run("tap PanelNorvitiaAdInterstitial/ButtonClose");
+			Assert.Equal(0, Count(game.Run(newGame.Concat(newGame).ToArray()), "Ads: interstitial shown")); // not 300 s yet
+			Globals.options.lastShownInterstitialAd -= OnlineOptions.numsecsadnewgame;
+			Assert.Equal(1, Count(game.Run(newGame.Concat(newGame).ToArray()), "Ads: interstitial shown"));
+			game.Run("tap PanelNorvitiaAdInterstitial/ButtonClose");
+			foreach (bool platinum in new[] { false, true }) {
+				Globals.options.lastShownInterstitialAd = 0;
+				Globals.options.kulKar = platinum;
+				Globals.options.groupShowAds = platinum ? 1 : 0;
+				Assert.Equal(0, Count(game.Run(newGame.Concat(newGame).Concat(newGame).ToArray()), "Ads: interstitial shown"));
+			}
+		}
+	}
+
+	// Job 29: a won draw-3 random deal is posted to the deal address when the feed says uploaddeal=1.
+	[Fact]
+	public void WonDraw3DealIsUploaded() {
+		string feed = Directory.CreateTempSubdirectory("feed-").FullName;
+		File.WriteAllText(Path.Combine(feed, NorvitiaNetwork.FEED_OPTIONS), "uploaddeal=1;");
+		try {
+			using (Server server = new Server(200))
+				Mapped("https://deals.example/=" + server.Address + ";" + OnlineSetup.FeedAddress + "=file://" + feed + "/", () => {
+					using (Game game = new Game()) {
+						Assert.Equal(1, OnlineOptions.uploaddeal);
+						game.Run("tap ButtonMenu", "tap ButtonOptions", "tap CheckboxDraw3", "tap ButtonMenu", "tap ButtonOptions", "tap ButtonMenu", "tap ButtonPlay", "tap ButtonRandom");
+						Win(game);
+						string deal = "/uploaddeal.php Deal=" + Uri.EscapeDataString(game.Board.originalCardDeal + "," + game.Board.numMoves + ",");
+						lock (server.Requests) Assert.StartsWith(deal, Assert.Single(server.Requests));
+					}
+				});
+		} finally { Directory.Delete(feed, true); }
+	}
+
+	// OnlineOptions.ProcessText: "key=value;" pairs, spaces and line ends ignored, unknown keys and lines without '=' skipped, bad numbers 0.
+	[Fact]
+	public void OnlineOptionsParsing() {
+		using (Game game = new Game(null, "--internet", "none")) {
+			OnlineOptions.ProcessText(" showrating = 5 ;\r\nnumgamesadnewgame=x;\nabtest=c;bogus=1;uploaddeal\n;interstitialsetup=admob");
+			Assert.Equal(5, OnlineOptions.showrating);
+			Assert.Equal(0, OnlineOptions.numgamesadnewgame);
+			Assert.Equal("c", OnlineOptions.abtest);
+			Assert.Equal(0, OnlineOptions.uploaddeal);
+			Assert.Equal("admob", OnlineOptions.interstitialsetup);
+			Assert.Equal(5, NorvitiaSave.GetInt("s.oo.showrating", 0));
+		}
+	}
+}
+public class OnlineDebug {
+	[Fact]
+	public void Dbg() {
+		using (Game game = new Game()) {
+			string o = game.Run("tap ButtonMenu", "tap ButtonPlay", "tap ButtonDaily", "tap PanelMainDaily/ButtonPlay", "screen");
+			System.IO.File.WriteAllText("/tmp/online-ck/dbg2.txt", o);
+		}
+	}
+}
