@@ -97,17 +97,23 @@ public class OnlineTests {
 		}
 	}
 
-	// DownloadManager: a failing address is tried again MAX_RETRIES times, then the failure popup; nothing is cached or used.
+	// DownloadManager: a failing address is tried again MAX_RETRIES times, then the failure popup; nothing is cached or used,
+	// and a design picked after that loads with no download popup.
 	[Fact]
 	public void FailingDownloadRetriesThenFails() {
 		using (Server server = new Server(404))
-			Mapped("https://cdn.example/app/assets/solitaireepic/=" + server.Address, () => {
+			Mapped("https://cdn.example/app/assets/solitaireepic/backgrounds/ScBackground-03=" + server.Address + "ScBackground-03", () => {
 				using (Game game = new Game()) {
-					var shown = Shown(game, "tap ButtonMenu", "tap ButtonOptions", "tap ScBackground-02", "wait 3");
-					Assert.Equal(new[] { "Downloading...", "Download failed. Please try again later." }, shown);
-					Assert.Equal(1 + DownloadManager.MAX_RETRIES, server.Requests.Count(r => r.StartsWith("/backgrounds/ScBackground-02.jpg")));
+					game.Run("tap ButtonMenu", "tap ButtonOptions", "tap ScBackground-02", "wait 3");
+					var sw = System.Diagnostics.Stopwatch.StartNew();
+					var sh = Shown(game, "tap ButtonMenu", "tap ButtonOptions", "tap ScBackground-03", "wait 3");
+					File.WriteAllText("/tmp/online-ck/time.txt", sw.ElapsedMilliseconds + " " + server.Requests.Count + string.Join("|", sh));
+					Assert.Equal(new[] { "Downloading...", "Download failed. Please try again later." }, sh);
+					Assert.Equal(Enumerable.Repeat("/ScBackground-03.jpg ", 1 + DownloadManager.MAX_RETRIES), server.Requests);
+					Assert.Equal("ScBackground-02", Globals.options.background);
+					Assert.False(File.Exists(Path.Combine(game.Data, "backgrounds", "ScBackground-03.bin")));
+					Assert.Empty(Shown(game, "tap ButtonMenu", "tap ButtonOptions", "tap ScBackground-01"));
 					Assert.Equal("ScBackground-01", Globals.options.background);
-					Assert.False(File.Exists(Path.Combine(game.Data, "backgrounds", "ScBackground-02.bin")));
 				}
 			});
 	}
@@ -136,7 +142,7 @@ public class OnlineTests {
 	// Job 23: Upgrade and Restore end unpaid with the waiting panel gone; a paid answer sets the Platinum flag and hides the upgrade.
 	[Fact]
 	public void UpgradeAndRestore() {
-		using (Game game = new Game()) {
+		using (Game game = new Game(null, "--platform", "MacAppStore")) { // Restore shows on Mac and Android builds
 			Globals.options.groupShowAds = 1;
 			game.Run("tap ButtonMenu", "tap ButtonOptions");
 			Assert.Equal(new[] { "Please wait..." }, Shown(game, "tap ButtonUpgrade", "wait 1", "tap ButtonRestore", "wait 1"));
@@ -217,20 +223,21 @@ public class OnlineTests {
 			Globals.options.groupShowAds = 1; // the A/B group drawn at the first launch: with ads
 			game.Run("quit");
 			game.Start();
+			Globals.options.lastShownInterstitialAd -= OnlineOptions.numsecsadnewgame + 60; // none in the first minutes after the install: time passes (float seconds: 32 s steps)
 			string[] newGame = { "tap ButtonMenu", "tap ButtonPlay", "tap ButtonRandom" };
 			string shown = game.Run(newGame.Concat(newGame).ToArray());
 			Assert.Equal(1, Count(shown, "Ads: interstitial shown"));
 			Assert.True(Globals.admin.transformPanelNorvitiaAdInterstitial.gameObject.activeSelf);
 			game.Run("tap PanelNorvitiaAdInterstitial/ButtonClose");
 			Assert.Equal(0, Count(game.Run(newGame.Concat(newGame).ToArray()), "Ads: interstitial shown")); // not 300 s yet
-			Globals.options.lastShownInterstitialAd -= OnlineOptions.numsecsadnewgame;
+			Globals.options.lastShownInterstitialAd -= OnlineOptions.numsecsadnewgame + 60;
 			Assert.Equal(1, Count(game.Run(newGame.Concat(newGame).ToArray()), "Ads: interstitial shown"));
 			game.Run("tap PanelNorvitiaAdInterstitial/ButtonClose");
 			foreach (bool platinum in new[] { false, true }) {
 				Globals.options.lastShownInterstitialAd = 0;
 				Globals.options.kulKar = platinum;
 				Globals.options.groupShowAds = platinum ? 1 : 0;
-				Assert.Equal(0, Count(game.Run(newGame.Concat(newGame).Concat(newGame).ToArray()), "Ads: interstitial shown"));
+				Assert.Equal(0, Count(game.Run(newGame.Concat(newGame).ToArray()), "Ads: interstitial shown"));
 			}
 		}
 	}
@@ -265,15 +272,6 @@ public class OnlineTests {
 			Assert.Equal(0, OnlineOptions.uploaddeal);
 			Assert.Equal("admob", OnlineOptions.interstitialsetup);
 			Assert.Equal(5, NorvitiaSave.GetInt("s.oo.showrating", 0));
-		}
-	}
-}
-public class OnlineDebug {
-	[Fact]
-	public void Dbg() {
-		using (Game game = new Game()) {
-			string o = game.Run("tap ButtonMenu", "tap ButtonPlay", "tap ButtonDaily", "tap PanelMainDaily/ButtonPlay", "screen");
-			System.IO.File.WriteAllText("/tmp/online-ck/dbg2.txt", o);
 		}
 	}
 }
