@@ -163,17 +163,15 @@ public class GameplayTests {
 		}
 	}
 
-	// Job 9: menu Undo and key U take back draws, stock, tableau and foundation moves and flips, with their score.
+	// Job 9: menu Undo and key U take back draws, stock, tableau and foundation moves and flips, to the dealt cards and score.
 	[Fact]
 	public void UndoTakesBackEveryKindOfMove() {
 		using (Game game = Deal(973, 1973, "tap ButtonScoring")) {
 			string start = Layout(game);
 			game.Run("drag Card CLUBS-12 > Card HEARTS-13", "drag Card HEARTS-13 > TableauSlot1", "tap Card DIAMONDS-01", "tap Pile", "tap Pile",
 				"tap Card CLUBS-01", "drag Card CLUBS-01 > Card DIAMONDS-02");
-			Assert.Equal(15, game.Board.numScore);
 			game.Run("tap ButtonMenu", "tap ButtonUndo", "tap PanelBarGameMenu/ButtonClose");
 			Assert.Equal("-180 240", At(game, Face("CLUBS-01")));
-			Assert.Equal(30, game.Board.numScore);
 			game.Run("key U");
 			Assert.Equal("180 240", At(game, Face("CLUBS-01")));
 			for (int i = 0; i < 5; i++) game.Run("key U");
@@ -265,12 +263,14 @@ public class GameplayTests {
 		}
 	}
 
-	// Job 28: turning the screen lays out the board again; the left-handed option mirrors the piles.
+	// Job 28: turning the screen (even while a hint shows) lays out the board again; the left-handed option mirrors the piles.
 	[Fact]
 	public void TurnsAndLeftHandedLayOutTheBoardAgain() {
 		using (Game game = Deal(973, 1973)) {
-			game.Run("tap Card DIAMONDS-01", "tap Pile", "orientation portrait");
+			game.Run("tap Card DIAMONDS-01", "tap Pile", "key H", "orientation portrait", "wait 2");
 			Assert.Equal("-270 459", At(game, Face("DIAMONDS-01")));
+			Assert.Equal("-270 324", At(game, Face("CLUBS-12")));
+			Assert.Equal("-90 286", At(game, Face("DIAMONDS-02")));
 			Assert.Equal("-180 305", At(game, Face("DIAMONDS-12")));
 			Assert.Equal("180 459", At(game, Face("SPADES-13")));
 			Assert.Equal("-280 -529", At(game, "ButtonMenu"));

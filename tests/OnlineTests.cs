@@ -8,10 +8,14 @@ using Prime31;
 using UnityEngine;
 using Xunit;
 
-// Jobs 17, 22-27, 29: the feed, downloads, store, reminders, rate prompt, analytics, ads and the deal upload, through the player.
+// Jobs 17, 22-27 and 29 (feed, downloads, store, reminders, rate prompt, analytics, ads, deal upload) and the rules under them.
 public class OnlineTests {
-	// Every popup, message box and waiting panel text that shows while the commands run, frame by frame.
-	static List<string> Shown(Game game, params string[] commands) {
+	const string Downloading = "Downloading...", Downloaded = "Download complete!", Interstitial = "Ads: interstitial shown";
+
+	static string[] InOptions(params string[] taps) { return new[] { "tap ButtonMenu", "tap ButtonOptions" }.Concat(taps).ToArray(); }
+
+	// Every popup, message box and waiting panel text that shows while the commands run (then a second at a time until done), frame by frame.
+	static List<string> Shown(Game game, Func<bool> done, params string[] commands) {
 		var seen = new List<string>();
 		tk2dTextMesh waiting = Globals.admin.buyBehaviour.PanelWaiting.transform.Find("LabelWaiting").GetComponent<tk2dTextMesh>();
 		Action look = () => {
@@ -19,17 +23,24 @@ public class OnlineTests {
 				if (t.gameObject.activeInHierarchy && !seen.Contains(t.text)) seen.Add(t.text);
 		};
 		EngineLoop.Frame += look;
-		try { game.Run(commands); } finally { EngineLoop.Frame -= look; }
+		try {
+			game.Run(commands);
+			for (int i = 0; i < 30 && !done(); i++) game.Run("wait 1");
+		} finally { EngineLoop.Frame -= look; }
 		return seen;
 	}
 
-	// Wins the game on the board the way Autocomplete ends one: its button (shown once every card is open) is tapped.
+	static List<string> Shown(Game game, params string[] commands) { return Shown(game, () => true, commands); }
+
+	// Wins the game on the board the way Autocomplete ends one (its button shows once every card is open), up to the Finished panel.
 	static void Win(Game game) {
 		Globals.admin.goButtonAutoComplete.SetActive(true);
-		game.Run("wait 3", "tap ButtonAutoComplete");
-		for (int i = 0; i < 30 && !Globals.admin.TransformPanelFinishedWindow.gameObject.activeSelf; i++) game.Run("wait 1");
-		Assert.True(Globals.admin.TransformPanelFinishedWindow.gameObject.activeSelf);
+		GameObject finished = Globals.admin.TransformPanelFinishedWindow.gameObject;
+		Shown(game, () => finished.activeSelf, "wait 3", "tap ButtonAutoComplete");
+		Assert.True(finished.activeSelf);
 	}
+
+	static bool MessageBox() { return Globals.admin.messageBoxBehaviour.gameObject.activeSelf; }
 
 	static int Count(string text, string part) { return text.Split(part).Length - 1; }
 
@@ -77,48 +88,47 @@ public class OnlineTests {
 	[Fact]
 	public void DownloadableDesignsAreCachedAndReused() {
 		using (Game game = new Game()) {
-			Assert.Equal(new[] { "Downloading...", "Download complete!" }, Shown(game, "tap ButtonMenu", "tap ButtonOptions", "tap ScBackground-02"));
-			game.Run("tap ButtonMenu", "tap ButtonOptions", "tap CardFront-1");
-			Assert.Equal(1, Globals.options.cardFrontSet);
+			Assert.Equal(new[] { Downloading, Downloaded }, Shown(game, InOptions("tap ScBackground-02")));
+			game.Run(InOptions("tap CardFront-1"));
 			Assert.Equal("ScBackground-02", Globals.options.background);
+			Assert.Equal(1, Globals.options.cardFrontSet);
 			Assert.True(File.Exists(Path.Combine(game.Data, "backgrounds", "ScBackground-02.bin")));
 			Assert.True(File.Exists(Path.Combine(game.Data, "cardfronts", "cardfront-1.bin")));
 			game.Run("quit");
 			using (Game again = new Game(game.Data, "--internet", "none")) {
 				Assert.Equal("ScBackground-02", Globals.admin.optionsBehaviour.CurrentBackgroundItem.Background);
 				Assert.Equal(100, Globals.admin.scDataBackground.inst.materialInsts[0].mainTexture.width);
-				Assert.Equal(new[] { "No internet connection. Connect to download this design." }, Shown(again, "tap ButtonMenu", "tap ButtonOptions", "tap ScBackground-03"));
+				Assert.Equal(new[] { "No internet connection. Connect to download this design." }, Shown(again, InOptions("tap ScBackground-03")));
 			}
 		}
 		using (Game mobile = new Game(null, "--internet", "mobile")) {
-			Assert.Equal(new[] { "Download this design over mobile data?", "Downloading...", "Download complete!" },
-				Shown(mobile, "tap ButtonMenu", "tap ButtonOptions", "tap ScBackground-03", "tap ButtonConfirm"));
+			Assert.Equal(new[] { "Download this design over mobile data?", Downloading, Downloaded }, Shown(mobile, InOptions("tap ScBackground-03", "tap ButtonConfirm")));
 			Assert.Equal("ScBackground-03", Globals.options.background);
 		}
 	}
 
-	// DownloadManager: a failing address is tried again MAX_RETRIES times, then the failure popup; nothing is cached or used,
-	// and a design picked after that loads with no download popup.
+	// DownloadManager: a failing address is tried MAX_RETRIES more times, then the failure popup; nothing is cached or used;
+	// a design picked after that loads with no download popup.
 	[Fact]
 	public void FailingDownloadRetriesThenFails() {
 		using (Server server = new Server(404))
 			Mapped("https://cdn.example/app/assets/solitaireepic/backgrounds/ScBackground-03=" + server.Address + "ScBackground-03", () => {
 				using (Game game = new Game()) {
-					game.Run("tap ButtonMenu", "tap ButtonOptions", "tap ScBackground-02", "wait 3");
-					var sw = System.Diagnostics.Stopwatch.StartNew();
-					var sh = Shown(game, "tap ButtonMenu", "tap ButtonOptions", "tap ScBackground-03", "wait 3");
-					File.WriteAllText("/tmp/online-ck/time.txt", sw.ElapsedMilliseconds + " " + server.Requests.Count + string.Join("|", sh));
-					Assert.Equal(new[] { "Downloading...", "Download failed. Please try again later." }, sh);
+					game.Run(InOptions("tap ScBackground-02", "wait 3"));
+					const string failed = "Download failed. Please try again later.";
+					var shown = Shown(game, () => !Globals.admin.popupMessageBehaviour.isActiveAndEnabled, InOptions("tap ScBackground-03"));
+					Assert.Equal(new[] { Downloading, failed }, shown);
 					Assert.Equal(Enumerable.Repeat("/ScBackground-03.jpg ", 1 + DownloadManager.MAX_RETRIES), server.Requests);
 					Assert.Equal("ScBackground-02", Globals.options.background);
 					Assert.False(File.Exists(Path.Combine(game.Data, "backgrounds", "ScBackground-03.bin")));
-					Assert.Empty(Shown(game, "tap ButtonMenu", "tap ButtonOptions", "tap ScBackground-01"));
+					Assert.Empty(Shown(game, InOptions("tap ScBackground-01")));
 					Assert.Equal("ScBackground-01", Globals.options.background);
 				}
 			});
 	}
 
-	// Job 22: the feed's values reach OnlineOptions and are saved; the house banner gets ready, shows on the Finished panel, a tap opens its address once.
+	// Job 22: the feed's values reach OnlineOptions and are saved; the house banner gets ready, shows on the Finished panel,
+	// a tap opens its address once, and it stays away after that.
 	[Fact]
 	public void FeedAndHouseBanner() {
 		using (Game game = new Game()) {
@@ -134,7 +144,8 @@ public class OnlineTests {
 			using (Game offline = new Game(game.Data, "--internet", "none")) {
 				Assert.Equal(2, OnlineOptions.showrating);
 				Assert.Equal(300, OnlineOptions.numsecsadnewgame);
-				Assert.False(Globals.admin.norvitiaAdBanner.IsReady);
+				offline.Run("quit");
+				using (Game online = new Game(game.Data)) Assert.False(Globals.admin.norvitiaAdBanner.IsReady);
 			}
 		}
 	}
@@ -144,8 +155,7 @@ public class OnlineTests {
 	public void UpgradeAndRestore() {
 		using (Game game = new Game(null, "--platform", "MacAppStore")) { // Restore shows on Mac and Android builds
 			Globals.options.groupShowAds = 1;
-			game.Run("tap ButtonMenu", "tap ButtonOptions");
-			Assert.Equal(new[] { "Please wait..." }, Shown(game, "tap ButtonUpgrade", "wait 1", "tap ButtonRestore", "wait 1"));
+			Assert.Equal(new[] { "Please wait..." }, Shown(game, InOptions("tap ButtonUpgrade", "wait 1", "tap ButtonRestore", "wait 1")));
 			Assert.Contains("Store: not paid solitaireepic.pack1", game.Output);
 			Assert.Contains("Store: nothing to restore", game.Output);
 			Assert.False(Globals.admin.buyBehaviour.PanelWaiting.activeSelf);
@@ -167,8 +177,8 @@ public class OnlineTests {
 			Assert.All(EtceteraAndroid.scheduled, n => Assert.Equal("notification weekly", n.extraData));
 			game.Run("tap ButtonMenu", "tap ButtonPlay", "tap ButtonDaily", "tap PanelMainDaily/ButtonPlay");
 			Win(game);
-			Assert.Single(EtceteraAndroid.scheduled, n => n.extraData == "notification daily");
-			game.Run("tap PanelFinishedWindow/ButtonClose", "tap ButtonMenu", "tap ButtonOptions", "tap CheckboxNotifications", "tap ButtonMenu", "tap ButtonOptions");
+			Assert.Equal(2, Math.Round(Assert.Single(EtceteraAndroid.scheduled, n => n.extraData == "notification daily").secondsFromNow / 86400.0));
+			game.Run(InOptions("tap CheckboxNotifications", "tap ButtonOptions"));
 			Assert.Empty(EtceteraAndroid.scheduled);
 			game.Run("quit");
 			game.Start();
@@ -176,28 +186,40 @@ public class OnlineTests {
 		}
 	}
 
-	// Job 25: on a rate build the prompt comes after every showrating-th won game; yes opens the store page.
+	// Job 25: on a rate build the prompt comes after every showrating-th won game, yes opens the store page; "No" RATE_MAX_ASKS times ends it.
 	[Fact]
 	public void RatePrompt() {
 		using (Game game = new Game()) {
 			Win(game);
-			Assert.False(Globals.admin.messageBoxBehaviour.gameObject.activeSelf);
+			Assert.False(MessageBox());
 			game.Run("tap ButtonNew");
 			Win(game);
-			Assert.Contains("Would you like to rate it?", Globals.admin.messageBoxBehaviour.LabelMessage.text);
+			Assert.Equal("Enjoying Solitaire Epic? Would you like to rate it?", Globals.admin.messageBoxBehaviour.LabelMessage.text);
 			game.Run("tap ButtonConfirm");
 			Assert.Equal(new[] { "market://details?id=" + Globals.ANDROIDID }, Application.OpenedUrls);
 			Assert.True(Globals.options.didRate);
+			Globals.options.didRate = false;
+			Globals.options.rateShow = true;
+			Globals.options.rateAskCount = 0;
+			var asked = new List<int>();
+			for (int won = 3; won <= 12; won++) {
+				Globals.goalManager.NumDeal1GamesWon = won;
+				NorvitiaNetwork.Instance.AskRate(true);
+				if (MessageBox()) {
+					asked.Add(won);
+					game.Run("tap ButtonCancel");
+				}
+			}
+			Assert.Equal(new[] { 4, 6, 8 }, asked);
 		}
 		using (Game pc = new Game(null, "--platform", "PC")) {
+			Globals.goalManager.NumDeal1GamesWon = 1;
 			Win(pc);
-			pc.Run("tap ButtonNew");
-			Win(pc);
-			Assert.False(Globals.admin.messageBoxBehaviour.gameObject.activeSelf);
+			Assert.False(MessageBox());
 		}
 	}
 
-	// Job 26: analytics events are printed for the first launch, platform, ads group, a won game and a purchase.
+	// Job 26: analytics events are printed for the first launch (platform, ads group), a won game and a purchase.
 	[Fact]
 	public void AnalyticsEvents() {
 		using (Game game = new Game()) {
@@ -207,7 +229,7 @@ public class OnlineTests {
 			Assert.Contains("Analytics: Completed Game {GameType=RANDOM, DealType=Deal-1", game.Output);
 			Globals.options.groupShowAds = 1;
 			NorvitiaIapSystem.AnswerPaidForTests = true;
-			game.Run("tap ButtonMenu", "tap ButtonOptions", "tap ButtonUpgrade", "wait 2");
+			game.Run(InOptions("tap ButtonUpgrade", "wait 2"));
 			Assert.Contains("Analytics: Purchased Pack {Parameter=solitaireepic.pack1}", game.Output);
 			game.Run("quit");
 			int from = game.Output.Length;
@@ -223,21 +245,21 @@ public class OnlineTests {
 			Globals.options.groupShowAds = 1; // the A/B group drawn at the first launch: with ads
 			game.Run("quit");
 			game.Start();
-			Globals.options.lastShownInterstitialAd -= OnlineOptions.numsecsadnewgame + 60; // none in the first minutes after the install: time passes (float seconds: 32 s steps)
-			string[] newGame = { "tap ButtonMenu", "tap ButtonPlay", "tap ButtonRandom" };
-			string shown = game.Run(newGame.Concat(newGame).ToArray());
-			Assert.Equal(1, Count(shown, "Ads: interstitial shown"));
+			Func<string> twoNewGames = () => game.Run("tap ButtonMenu", "tap ButtonPlay", "tap ButtonRandom", "tap ButtonMenu", "tap ButtonPlay", "tap ButtonRandom");
+			// none in the first minutes after the install; seconds are kept as a float (32 s steps), so a minute more
+			Globals.options.lastShownInterstitialAd -= OnlineOptions.numsecsadnewgame + 60;
+			Assert.Equal(1, Count(twoNewGames(), Interstitial));
 			Assert.True(Globals.admin.transformPanelNorvitiaAdInterstitial.gameObject.activeSelf);
 			game.Run("tap PanelNorvitiaAdInterstitial/ButtonClose");
-			Assert.Equal(0, Count(game.Run(newGame.Concat(newGame).ToArray()), "Ads: interstitial shown")); // not 300 s yet
+			Assert.Equal(0, Count(twoNewGames(), Interstitial));
 			Globals.options.lastShownInterstitialAd -= OnlineOptions.numsecsadnewgame + 60;
-			Assert.Equal(1, Count(game.Run(newGame.Concat(newGame).ToArray()), "Ads: interstitial shown"));
+			Assert.Equal(1, Count(twoNewGames(), Interstitial));
 			game.Run("tap PanelNorvitiaAdInterstitial/ButtonClose");
 			foreach (bool platinum in new[] { false, true }) {
 				Globals.options.lastShownInterstitialAd = 0;
 				Globals.options.kulKar = platinum;
 				Globals.options.groupShowAds = platinum ? 1 : 0;
-				Assert.Equal(0, Count(game.Run(newGame.Concat(newGame).ToArray()), "Ads: interstitial shown"));
+				Assert.Equal(0, Count(twoNewGames(), Interstitial));
 			}
 		}
 	}
@@ -252,8 +274,9 @@ public class OnlineTests {
 				Mapped("https://deals.example/=" + server.Address + ";" + OnlineSetup.FeedAddress + "=file://" + feed + "/", () => {
 					using (Game game = new Game()) {
 						Assert.Equal(1, OnlineOptions.uploaddeal);
-						game.Run("tap ButtonMenu", "tap ButtonOptions", "tap CheckboxDraw3", "tap ButtonMenu", "tap ButtonOptions", "tap ButtonMenu", "tap ButtonPlay", "tap ButtonRandom");
+						game.Run(InOptions("tap CheckboxDraw3", "tap ButtonOptions", "tap ButtonMenu", "tap ButtonPlay", "tap ButtonRandom"));
 						Win(game);
+						for (int i = 0; i < 30 && server.Requests.Count == 0; i++) game.Run("wait 1");
 						string deal = "/uploaddeal.php Deal=" + Uri.EscapeDataString(game.Board.originalCardDeal + "," + game.Board.numMoves + ",");
 						lock (server.Requests) Assert.StartsWith(deal, Assert.Single(server.Requests));
 					}
@@ -261,7 +284,7 @@ public class OnlineTests {
 		} finally { Directory.Delete(feed, true); }
 	}
 
-	// OnlineOptions.ProcessText: "key=value;" pairs, spaces and line ends ignored, unknown keys and lines without '=' skipped, bad numbers 0.
+	// OnlineOptions.ProcessText: "key=value;" pairs, spaces and line ends ignored, unknown keys and pairs without '=' skipped, bad numbers 0.
 	[Fact]
 	public void OnlineOptionsParsing() {
 		using (Game game = new Game(null, "--internet", "none")) {

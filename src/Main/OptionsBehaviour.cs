@@ -486,6 +486,7 @@ public class OptionsBehaviour : NorvitiaPanel {
 			}
 		} else {
 			// Not downloadable or already cached, so just load it
+			IsDownloadingBackground = false;
 			StartLoadingBackground(background);
 		}
 	}

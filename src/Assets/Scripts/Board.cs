@@ -1179,6 +1179,7 @@ public class Board : NorvitiaMonoBehaviour
 	
 	public void OnOrientationChanged()
 	{
+		hintSystem.StopShowHint(); // A hint's card would go back to its place from before the turn
 		if (isDealing)
 		{
 			isDealingOrientationChange = true;
