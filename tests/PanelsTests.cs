@@ -114,4 +114,108 @@ public class PanelsTests {
 			}
 		}
 	}
+
+	// ---- Job 14: goals and statistics ----
+
+	// The statistics as the panel shows them: each label line with the value on the same line, by section.
+	static Dictionary<string, string> Stats(Game game) {
+		GoalList g = Globals.admin.goalList;
+		string[] labels = g.TextStatsHeaders.text.Replace("\r", "").Split('\n'), values = g.TextStatsScores.text.Split('\n');
+		Assert.Equal(labels.Length, values.Length);
+		Dictionary<string, string> stats = new Dictionary<string, string>();
+		string section = "";
+		for (int i = 0; i < labels.Length; i++) {
+			if (labels[i].StartsWith("^c")) section = labels[i] + " ";
+			else if (labels[i] != "") stats[section + labels[i]] = values[i];
+		}
+		return stats;
+	}
+
+	[Fact]
+	public void WonGameReachesAGoalThatPaysItsStarsAndStatsResetOnlyWhenConfirmed() {
+		using (Game game = Open()) {
+			int stars = Globals.options.starsCount;
+			game.Board.FinishedGame();
+			game.Run("wait 1");
+			Goal goal = Globals.goalManager.GoalDraw1;
+			Assert.Equal(Quoted(Text("goal completed") + " " + goal.GetDescription()), Shows(game, "PanelPopupMessage/Bar/LabelMessage"));
+			Assert.Equal(stars + 1 + goal.StarReward, Globals.options.starsCount);
+			game.Run("wait 3");
+			Assert.Null(Shows(game, "PanelPopupMessage/Bar/LabelMessage"));
+
+			game.Run("tap PanelFinishedWindow/ButtonClose", "tap ButtonMenu", "tap ButtonPlay", "tap ButtonGoals");
+			Assert.Equal(Quoted(Globals.options.starsCount.ToString()), Shows(game, "PanelMainGoals/LabelStars"));
+			string won = Text("STATS LABELS").Split('\n')[15].TrimEnd('\r');
+			Assert.Equal("1", Stats(game).First(s => s.Key.EndsWith(won)).Value);
+			game.Run("tap PanelMainGoals/ButtonGoals");
+			Assert.Equal("[goal-obtained]", Shows(game, "Item-000/SpriteObtained"));
+			Assert.Null(Shows(game, "Item-001/SpriteObtained"));
+			Assert.Equal(Globals.textManager.GetText("progress", " ") + "1 / 10", Globals.goalManager.GoalGames1.GoalItem.LabelGoalProgress.text); // below the screen
+
+			game.Run("tap ButtonStats", "tap ButtonResetStats");
+			Assert.Equal(Quoted(Text("RESET STATS MESSAGE")), Shows(game, "PanelMessageBox/LabelMessage"));
+			game.Run("key Escape");
+			Assert.Equal("1", Stats(game).First(s => s.Key.EndsWith(won)).Value);
+			game.Run("tap ButtonResetStats", "tap ButtonConfirm");
+			Assert.Null(Shows(game, "PanelMessageBox/LabelMessage"));
+			Assert.Equal("0", Stats(game).First(s => s.Key.EndsWith(won)).Value);
+			game.Run("quit");
+			game.Start();
+			Assert.Equal(0, Globals.goalManager.NumDeal1GamesWon);
+			Assert.True(Globals.goalManager.GoalDraw1.Obtained);
+		}
+	}
+
+	// A won game keeps the best values, counts the streak (a new deal before winning breaks it), adds Vegas winnings; goals are reached and paid once.
+	[Fact]
+	public void WinsKeepBestsAndStreaksAndReachEachGoalOnce() {
+		using (Game game = Open()) {
+			GoalManager gm = Globals.goalManager;
+			int stars = Globals.options.starsCount;
+			game.Board.currentScoring = 1;
+			gm.SetCompletedGame(100, 90, false, 500, false);
+			gm.SetCompletedGame(80, 120, true, 300, false);
+			Assert.Equal((80, 90, 500, 2, 2), (gm.BestTime, gm.BestMoves, gm.BestStandardScore, gm.NumCurrentStreak, gm.NumLongestStreak));
+			Assert.True(gm.GoalDraw1.Obtained && gm.GoalDraw3.Obtained && !gm.GoalGames1.Obtained);
+			Assert.Equal(stars + 2, Globals.options.starsCount);
+			Assert.False(gm.CheckGoals());
+			Assert.Equal(stars + 2, Globals.options.starsCount);
+
+			game.Run("tap ButtonPlay", "tap ButtonRandom");
+			Assert.Equal((0, 2), (gm.NumCurrentStreak, gm.NumLongestStreak));
+			game.Board.currentScoring = 2;
+			Globals.options.vegasCumulative = true;
+			Globals.options.vegasScore = 0;
+			gm.SetCompletedGame(200, 100, false, 20, false);
+			gm.SetCompletedGame(200, 100, false, -10, false);
+			Assert.Equal((10, 20, 2, 2), (Globals.options.vegasScore, gm.BestVegasScore, gm.NumCurrentStreak, gm.NumLongestStreak));
+
+			gm.NumDeal3GamesWon += 5;
+			Assert.Equal(9, gm.GoalGames1.GetGoalProgress());
+			Assert.True(gm.CheckGoals() == false && !gm.GoalGames1.Obtained);
+			gm.SetCompletedGame(200, 100, false, 0, false);
+			Assert.True(gm.GoalGames1.Obtained);
+			Assert.Equal(stars + 2 + gm.GoalGames1.StarReward, Globals.options.starsCount);
+		}
+	}
+
+	// Each statistic sits on its label's line, in every language.
+	[Fact]
+	public void StatsLinesShowEachValueBesideItsLabel() {
+		using (Game game = Open()) {
+			GoalManager gm = Globals.goalManager;
+			gm.BestTime = 125; gm.BestMoves = 88; gm.BestStandardScore = 640; gm.BestVegasScore = -12; gm.NumCurrentStreak = 2; gm.NumLongestStreak = 5;
+			gm.NumDailyExclusiveCompletedGames = 31; gm.NumDailyExclusiveCompletedMonths = "202610;202611;"; gm.HintsUsed = 4; gm.UndosUsed = 7;
+			gm.NumDeal1GamesPlayed = 3; gm.NumDeal1GamesWon = 2; gm.NumDeal1TotalMoves = 300; gm.NumDeal1TotalTime = 3725;
+			game.Run("tap ButtonPlay", "tap ButtonGoals");
+			Assert.Equal(new[] { "02:05", "88", "640", "-$12", "2", "5", "31", "2", "4", "7", "3", "2", "66%", "300", "1:02:05", "100", "20:41",
+				"0", "0", "0%", "0", "0:00:00", "0", "00:00" }, Stats(game).Values);
+			string[] english = Text("STATS LABELS").Split('\n');
+			foreach (string file in System.IO.Directory.GetFiles(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "text"))) {
+				TextManager t = new TextManager();
+				t.ReadFile(System.IO.Path.GetFileName(file).Split('.')[0]);
+				Assert.Equal(english.Select(l => l.Trim().Length == 0), t.GetText("STATS LABELS").Split('\n').Select(l => l.Trim().Length == 0));
+			}
+		}
+	}
 }
