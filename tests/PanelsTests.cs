@@ -218,4 +218,141 @@ public class PanelsTests {
 			}
 		}
 	}
+
+	// ---- Job 15: options ----
+
+	// An option as the last save wrote it.
+	static string Saved(string id) {
+		List<object> items = (List<object>)Prime31.Json.decode(kEncryption.Decrypt(PlayerPrefs.GetString(NorvitiaSaveManager.SAVE_KEY), NorvitiaSaveManager.ENCRYPT_KEY));
+		return Convert.ToString(items.Cast<Dictionary<string, object>>().First(d => (string)d["ID"] == id)["Value"], System.Globalization.CultureInfo.InvariantCulture);
+	}
+
+	[Fact]
+	public void OptionsTogglesAndScoringAreKeptWhenThePanelCloses() {
+		using (Game game = Open()) {
+			game.Run("tap ButtonOptions", "tap CheckboxTime", "tap CheckboxSound", "tap CheckboxNotifications", "tap CheckboxDraw3",
+				"tap CheckboxVegasCumulative", "tap CheckboxShowFinishAnimation", "tap ButtonScoring", "tap ButtonScoring");
+			Options o = Globals.options;
+			Assert.Equal(Quoted(Text("OPTION SCORING VEGAS")), Shows(game, "LabelButtonScoring"));
+			Assert.False(o.showTimeMoves || o.useDraw3);
+			game.Run("tap PanelBarGameMenu/ButtonOptions");
+			Assert.Equal((true, false, false, true, true, false, 2), (o.showTimeMoves, o.useSounds, o.notifications, o.useDraw3, o.vegasCumulative, o.showFinishAnimation, o.scoring));
+			Assert.Equal("\"00:00\"", Shows(game, "TextTime"));
+			game.Run("tap ButtonOptions", "tap ButtonLeftHanded");
+			Assert.Null(Shows(game, "PanelMainOptions/LabelTitle"));
+			Assert.Equal("True", Saved("s.o.useLeftHanded"));
+
+			game.Run("quit");
+			game.Start();
+			o = Globals.options;
+			Assert.Equal((true, false, false, true, true, false, 2, true), (o.showTimeMoves, o.useSounds, o.notifications, o.useDraw3, o.vegasCumulative, o.showFinishAnimation, o.scoring, o.useLeftHanded));
+			game.Run("tap ButtonOptions");
+			OptionsBehaviour p = Globals.admin.optionsBehaviour;
+			Assert.Equal((true, false, false, true, true, false, true), (p.ToggleTime.IsOn, p.ToggleSound.IsOn, p.ToggleNotifications.IsOn, p.ToggleDraw3.IsOn, p.ToggleVegasCumulative.IsOn, p.ToggleShowFinishAnimation.IsOn, p.ToggleLeftHanded.IsOn));
+		}
+	}
+
+	// Leaving the panel any way saves what it shows: the back key, another panel, the menu's Close, the Options button again.
+	[Fact]
+	public void OptionsAreSavedHoweverThePanelCloses() {
+		using (Game game = Open()) {
+			bool on = false;
+			foreach (string close in new[] { "key Escape", "tap PanelBarGameMenu/ButtonPlay", "tap PanelBarGameMenu/ButtonClose", "tap PanelBarGameMenu/ButtonOptions" }) {
+				game.Run("tap ButtonMenu", "tap ButtonOptions", "tap CheckboxDraw3", close);
+				on = !on;
+				Assert.Equal(on.ToString(), Saved("s.o.useDraw3"));
+			}
+		}
+	}
+
+	[Theory]
+	[InlineData("PC")]
+	[InlineData("GooglePlay")]
+	public void ResetVegasAsksFirstAndFullscreenIsOnPcBuildsOnly(string platform) {
+		using (Game game = Open("--platform", platform)) {
+			Globals.options.vegasScore = 120;
+			game.Run("tap ButtonOptions", "tap ButtonResetVegasCumulative", "tap ButtonCancel");
+			Assert.Equal(120, Globals.options.vegasScore);
+			game.Run("tap ButtonResetVegasCumulative", "tap ButtonConfirm");
+			Assert.Equal("0", Saved("s.o.vegasScore"));
+			string tap = game.Run("tap CheckedFullscreen");
+			Assert.Equal(platform != "PC", Screen.fullScreen);
+			Assert.Equal(platform != "PC", tap.StartsWith("Nothing named"));
+		}
+	}
+
+	// ---- Job 18: help, credits, more games, tips ----
+
+	[Fact]
+	public void TipsPageBothWaysAndHelpCreditsAndMoreGamesLeadBackToOptions() {
+		using (Game game = new Game()) {
+			Assert.Null(Shows(game, "PanelTipsBox/ButtonPrevious"));
+			game.Run("tap PanelTipsBox/ButtonNext", "tap PanelTipsBox/ButtonNext", "tap PanelTipsBox/ButtonNext", "tap PanelTipsBox/ButtonNext");
+			Assert.Equal("\"5 / 5\"", Shows(game, "PanelTipsBox/TextPage"));
+			Assert.Equal(Quoted(Text("HELP TIP 5")), Shows(game, "PanelTipsBox/TextMessage"));
+			Assert.Equal(Quoted(Text("Close")), Shows(game, "LabelButtonNext"));
+			Assert.Null(Shows(game, "PanelTipsBox/ButtonClose"));
+			game.Run("tap PanelTipsBox/ButtonPrevious");
+			Assert.Equal("\"4 / 5\"", Shows(game, "PanelTipsBox/TextPage"));
+			Assert.Equal(Quoted(Text("Next")), Shows(game, "LabelButtonNext"));
+			game.Run("tap PanelTipsBox/ButtonNext", "tap PanelTipsBox/ButtonNext");
+			Assert.Null(Shows(game, "PanelTipsBox/TextPage"));
+
+			game.Run("tap PanelBarGameMenu/ButtonHelp");
+			string help = Shows(game, "LabelHelpMessage");
+			Assert.Contains(Text("HELP TIP 5").Replace("\r\n", "\\n"), help);
+			Assert.DoesNotContain("#", help);
+			game.Run("tap PanelMainHelp/ButtonBack", "tap ButtonCredits");
+			Assert.Equal(Quoted(Text("CREDITS TEXT").Replace("\r\n", "\\n")), Shows(game, "LabelCredits"));
+			game.Run("tap PanelMainCredits/ButtonBack", "tap ButtonMoreGames");
+			Assert.Equal(Quoted(Text("MORE GAMES")), Shows(game, "PanelMainShare/LabelTitle"));
+			game.Run("tap PanelMainShare/ButtonBack");
+			Assert.Same(Globals.admin.optionsBehaviour, Globals.admin.currentMainPanel);
+		}
+	}
+
+	// ---- Job 19: the game menu bar and the keys ----
+
+	[Fact]
+	public void MenuBarMarksTheOpenPanelsButtonAndTheMenuKeyTogglesIt() {
+		using (Game game = Open()) {
+			GameMenuBehaviour m = Globals.admin.gameMenuBehaviour;
+			Func<string> marked = () => string.Join(",", new[] { m.SpriteButtonPlay, m.SpriteButtonOptions, m.SpriteButtonHelp }
+				.Where(b => b.color == GameMenuBehaviour.COLOR_ACTIVE).Select(b => b.name));
+			Assert.Equal("", marked());
+			game.Run("tap ButtonOptions");
+			Assert.Equal("ButtonOptions", marked());
+			game.Run("tap PanelBarGameMenu/ButtonHelp");
+			Assert.Equal("ButtonHelp", marked());
+			game.Run("tap PanelBarGameMenu/ButtonPlay");
+			Assert.Equal("ButtonPlay", marked());
+			game.Run("tap PanelBarGameMenu/ButtonPlay");
+			Assert.Equal("", marked());
+			Assert.Null(Globals.admin.currentMainPanel);
+			game.Run("key Menu");
+			Assert.Null(Shows(game, "PanelBarGameMenu/ButtonPlay"));
+			game.Run("key Menu");
+			Assert.Equal("[button-play]", Shows(game, "PanelBarGameMenu/ButtonPlay"));
+		}
+	}
+
+	// Back closes the open panel first; then PC builds toggle the menu and have Exit, mobile ones quit on two backs within 5 seconds.
+	[Theory]
+	[InlineData("PC")]
+	[InlineData("GooglePlay")]
+	public void BackKeyClosesPanelsThenTogglesTheMenuOrQuits(string platform) {
+		using (Game game = Open("--platform", platform)) {
+			bool pc = platform == "PC";
+			Assert.Equal(pc, Shows(game, "PanelBarGameMenu/ButtonExit") != null);
+			game.Run("tap ButtonOptions", "key Escape");
+			Assert.Null(Globals.admin.currentMainPanel);
+			game.Run("key Escape");
+			Assert.Equal(pc ? null : "[button-play]", Shows(game, "PanelBarGameMenu/ButtonPlay"));
+			game.Run("wait 5", "key Escape");
+			Assert.False(game.Player.Quitting);
+			Assert.Equal("[button-play]", Shows(game, "PanelBarGameMenu/ButtonPlay"));
+			game.Run(pc ? "tap ButtonExit" : "key Escape");
+			Assert.True(game.Player.Quitting);
+		}
+	}
 }
