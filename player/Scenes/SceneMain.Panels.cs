@@ -166,6 +166,8 @@ public static partial class SceneMain {
 		GameObject row = OptionsRow(parent, order + "-" + key, textId);
 		tk2dUIToggleControl t = SceneKit.Toggle(row, o.gameObject, method, 230f, 0f, method == "ClickedCheckbox" ? "Checkbox" + key : method);
 		SceneKit.Sprite(t.gameObject, "checkbox");
+		t.onStateGO = SceneKit.Sprite(t.gameObject, "On", "checkbox-on", 0f, 0f, -0.1f).gameObject;
+		t.onStateGO.SetActive(false);
 		Type type = typeof(OptionsBehaviour);
 		type.GetField("Toggle" + key).SetValue(o, t);
 		type.GetField("ItemCheckbox" + key).SetValue(o, t.GetComponent<tk2dUIItem>());

@@ -1,6 +1,7 @@
 // Stand-in for 2D Toolkit's UI (tk2dUIItem, tk2dUIToggleControl, tk2dUIScrollableArea, tk2dUIScrollbar, tk2dUIMask, tk2dUIManager,
 // tk2dUIAudioManager): a click (SimulateClick, which the player's tap calls) raises OnClick and sends the click message to the target;
-// a toggle flips on its item's click and sends its message; scroll areas, scrollbars and masks keep their values.
+// a toggle flips on its item's click and sends its message, its on/off state objects showing its state; scroll areas, scrollbars
+// and masks keep their values.
 using System;
 using UnityEngine;
 
@@ -24,7 +25,9 @@ public class tk2dUIItem : MonoBehaviour
 
 public class tk2dUIToggleControl : MonoBehaviour
 {
-	public bool IsOn;
+	public GameObject onStateGO, offStateGO;
+	public bool isOn;
+	public bool IsOn { get { return isOn; } set { if (isOn != value) { isOn = value; SetState(); } } }
 	public GameObject sendMessageTarget;
 	public string SendMessageOnToggleMethodName = "";
 	tk2dUIItem uiItem;
@@ -38,6 +41,14 @@ public class tk2dUIToggleControl : MonoBehaviour
 	void OnDisable()
 	{
 		if (uiItem != null) uiItem.OnClick -= ButtonToggle;
+	}
+
+	void Start() { SetState(); }
+
+	void SetState()
+	{
+		if (onStateGO != null) onStateGO.SetActive(isOn);
+		if (offStateGO != null) offStateGO.SetActive(!isOn);
 	}
 
 	public void ButtonToggle()
