@@ -86,6 +86,7 @@ namespace UnityEngine
 		public static void SendApplicationPause(bool paused)
 		{
 			foreach (var b in Behaviours()) if (b.awoken) b.Send("OnApplicationPause", paused);
+			if (paused) PlayerPrefs.Save(); // a paused mobile app may be ended without a quit: its prefs are written now
 		}
 
 		public static void Quit()

@@ -274,7 +274,7 @@ public class NorvitiaSave
 			case OverwriteWith.Highest:
 				return returnValue || oldValue ? true : false;
 			case OverwriteWith.Lowest:
-				return (returnValue || oldValue) ? false : true;
+				return (returnValue && oldValue) ? true : false;
 			case OverwriteWith.CurrentSavetype:
 			default:
 				return returnValue;
