@@ -262,7 +262,7 @@ public class GamePlayer {
 	// The active object with that name or path (a path's end may be given); one that can take the command, on screen and in front first.
 	GameObject Find(string name, Func<GameObject, bool> fits) {
 		if (name.Length == 0) { Say("missing object name"); return null; }
-		List<GameObject> found = EngineLoop.AllGameObjects().Where(g => g.activeInHierarchy && (g.name == name || PathOf(g) == name || PathOf(g).EndsWith("/" + name))).ToList();
+		List<GameObject> found = EngineLoop.AllGameObjects().Where(g => g.activeInHierarchy && ("/" + PathOf(g)).EndsWith("/" + name)).ToList();
 		if (found.Count == 0) found = EngineLoop.AllGameObjects().Where(g => g.activeInHierarchy && string.Equals(g.name, name, StringComparison.OrdinalIgnoreCase)).ToList();
 		if (found.Count == 0) { Say("Nothing named " + name + " is on screen"); return null; }
 		return found.OrderByDescending(g => (fits(g) ? 2 : 0) + (OnScreen(g.transform.position) ? 1 : 0)).ThenBy(g => g.transform.position.z).First();

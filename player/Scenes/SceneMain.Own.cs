@@ -40,11 +40,7 @@ public static partial class SceneMain {
 		GameObject p = m.gameObject;
 		admin.messageBoxBehaviour = m;
 		admin.transformPanelMessageBox = m.transform;
-		tk2dSlicedSprite dim = SceneKit.Sliced(p, "SpriteDim", "black", 0f, 0f, 2f);
-		dim.color = new Color(0f, 0f, 0f, 0.5f);
-		KxGuiAnchorData l = SceneKit.Place(H.Center, V.Middle), pt = SceneKit.Place(H.Center, V.Middle);
-		l.slicedSprite = pt.slicedSprite = dim;
-		SceneKit.Anchor(dim.gameObject, l, pt);
+		Stretch(SceneKit.Sliced(p, "SpriteDim", "black", 0f, 0f, 2f)).color = new Color(0f, 0f, 0f, 0.5f);
 		SceneKit.Sliced(p, "SpriteWindow", "window", 0f, 0f, 1f).dimensions = new Vector2(600f, 400f);
 		m.LabelMessage = SceneKit.Text(p, "LabelMessage", 0f, 160f);
 		m.LabelMessage.anchor = TextAnchor.UpperCenter;

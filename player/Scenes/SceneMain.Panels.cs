@@ -30,10 +30,7 @@ public static partial class SceneMain {
 		GameObject go = SceneKit.Child(null, name, 0f, NorvitiaPanel.HIDDEN_Y, z);
 		go.SetActive(false);
 		if (titleId != null) {
-			tk2dSlicedSprite back = SceneKit.Sliced(go, "SpriteBackground", "panel-background", 0f, 0f, 1f);
-			KxGuiAnchorData l = SceneKit.Place(H.Center, V.Middle), p = SceneKit.Place(H.Center, V.Middle);
-			l.slicedSprite = p.slicedSprite = back;
-			SceneKit.Anchor(back.gameObject, l, p);
+			Stretch(SceneKit.Sliced(go, "SpriteBackground", "panel-background", 0f, 0f, 1f));
 			TopRow(SceneKit.Label(go, "LabelTitle", titleId).gameObject, 0f, -40f, -40f);
 		}
 		return go.AddComponent<T>();
@@ -251,7 +248,7 @@ public static partial class SceneMain {
 		HelpBehaviour h = MainPanel<HelpBehaviour>("PanelMainHelp", -25f, "HELP");
 		admin.helpBehaviour = h;
 		admin.transformPanelMainHelp = h.transform;
-		SceneKit.Anchor(PanelButton(h.gameObject, h, "ButtonBack", 0f, 0f, "BACK"), SceneKit.Place(H.Right, V.Upper, -120f, -40f));
+		BackButton(h);
 		h.ScrollableArea = ScrollList(h.gameObject, "ScrollableArea", -90f, out h.Scrollbar, out h.ScrollHelper);
 		h.LabelHelpMessage = SceneKit.Text(Content(h.ScrollableArea), "LabelHelpMessage", 0f, 0f);
 		h.LabelHelpMessage.anchor = TextAnchor.UpperCenter;
@@ -367,10 +364,7 @@ public static partial class SceneMain {
 		interstitial.transform.localPosition = new Vector3(0f, 0f, -90f);
 		admin.norvitiaAdInterstitial = interstitial;
 		admin.transformPanelNorvitiaAdInterstitial = interstitial.transform;
-		tk2dSlicedSprite back = SceneKit.Sliced(interstitial.gameObject, "SpriteInterstitial", "interstitial", 0f, 0f, 1f);
-		KxGuiAnchorData l = SceneKit.Place(H.Center, V.Middle), p = SceneKit.Place(H.Center, V.Middle);
-		l.slicedSprite = p.slicedSprite = back;
-		SceneKit.Anchor(back.gameObject, l, p);
+		Stretch(SceneKit.Sliced(interstitial.gameObject, "SpriteInterstitial", "interstitial", 0f, 0f, 1f));
 		SceneKit.Anchor(PanelButton(interstitial.gameObject, interstitial, "ButtonClose", 0f, 0f, "Close"), SceneKit.Place(H.Right, V.Upper, -120f, -40f));
 	}
 }

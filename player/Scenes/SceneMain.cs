@@ -56,11 +56,16 @@ public static partial class SceneMain {
 	static tk2dSlicedSprite FullScreen(GameObject parent, string name, float z) {
 		tk2dSlicedSprite s = SceneKit.Sliced(parent, name, "black", 0f, 0f, z);
 		s.color = new Color(0f, 0f, 0f, 0f);
-		KxGuiAnchorData l = SceneKit.Place(H.Center, V.Middle), p = SceneKit.Place(H.Center, V.Middle);
-		l.slicedSprite = s;
-		p.slicedSprite = s;
-		SceneKit.Anchor(s.gameObject, l, p);
+		Stretch(s);
 		s.gameObject.SetActive(false);
+		return s;
+	}
+
+	// Its anchor stretches the sliced sprite over the whole screen in both orientations.
+	static tk2dSlicedSprite Stretch(tk2dSlicedSprite s) {
+		KxGuiAnchorData l = SceneKit.Place(H.Center, V.Middle), p = SceneKit.Place(H.Center, V.Middle);
+		l.slicedSprite = p.slicedSprite = s;
+		SceneKit.Anchor(s.gameObject, l, p);
 		return s;
 	}
 

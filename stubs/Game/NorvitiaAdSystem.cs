@@ -6,7 +6,7 @@ using UnityEngine;
 public class NorvitiaAdSystem
 {
 	public static NorvitiaAdSystem Instance = new NorvitiaAdSystem();
-	public bool interstitialLoaded = false;
+	bool interstitialLoaded = false;
 
 	// the banner panel goes away once the house banner is no longer ready (it was clicked)
 	static NorvitiaAdSystem() { EngineLoop.Frame += () => { if (Globals.admin != null && Globals.admin.norvitiaAdBanner != null && !Globals.admin.norvitiaAdBanner.IsReady) Instance.HideBannerAd(); }; }

@@ -36,7 +36,6 @@ namespace UnityEngine
 			{
 				Time.Advance(1f / FramesPerSecond);
 				Input.NextFrame();
-				ActivateAll();
 				var live = Behaviours();
 				foreach (var b in live)
 					if (b.onEnabled && !b.started && !b.destroyed)

@@ -21,7 +21,7 @@ namespace UnityEngine.SceneManagement
 		/// Loads at the end of the current frame, or at once when called between frames.
 		public static void LoadScene(string sceneName)
 		{
-			var op = LoadSceneAsync(sceneName);
+			LoadSceneAsync(sceneName);
 			if (!EngineLoop.inFrame) { var load = EngineLoop.pendingScene; EngineLoop.pendingScene = null; load(); }
 		}
 

@@ -40,7 +40,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Applies UNITY_WWW_MAP to an address.</summary>
-		public static string Map(string url)
+		static string Map(string url)
 		{
 			foreach (string rule in (Environment.GetEnvironmentVariable("UNITY_WWW_MAP") ?? "").Split(';'))
 			{
