@@ -152,6 +152,7 @@ public class GamePlayer {
 			switch (verb) {
 				case "tap": Tap(arg); break;
 				case "drag": Drag(arg); break;
+				case "scroll": if (!Scroll(arg)) return; break;
 				case "key":
 					KeyCode key;
 					if (!Enum.TryParse(arg, true, out key) || int.TryParse(arg, out _)) { Say("Unknown key: " + arg); return; }
@@ -169,7 +170,7 @@ public class GamePlayer {
 				case "resume": EngineLoop.SendApplicationPause(false); break;
 				case "screen": Console.Out.Write(Screen()); break;
 				case "quit": Application.Quit(); return;
-				default: Say("Unknown command: " + line + " (tap NAME, drag NAME > TARGET, key KEY, wait SECONDS, orientation landscape|portrait, pause, resume, screen, quit)"); return;
+				default: Say("Unknown command: " + line + " (tap NAME, drag NAME > TARGET, scroll NAME VALUE, key KEY, wait SECONDS, orientation landscape|portrait, pause, resume, screen, quit)"); return;
 			}
 		} catch (Exception e) {
 			Say("Error: " + e);
@@ -224,6 +225,19 @@ public class GamePlayer {
 		if (data.pointerDrag != null) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
 	}
 
+	// Sets a scroll area's Value (0 = start, 1 = end), as a swipe or its scrollbar does.
+	bool Scroll(string arg) {
+		int space = arg.LastIndexOf(' ');
+		float value;
+		if (space < 0 || !float.TryParse(arg.Substring(space + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out value)) { Say("scroll NAME VALUE (0 = start, 1 = end)"); return false; }
+		GameObject go = Find(arg.Substring(0, space), g => g.GetComponent<tk2dUIScrollableArea>() != null);
+		if (go == null) return false;
+		tk2dUIScrollableArea area = go.GetComponent<tk2dUIScrollableArea>();
+		if (area == null) { Say(go.name + " is no scroll area"); return false; }
+		area.Value = value;
+		return true;
+	}
+
 	static PointerEventData NewPointer() {
 		return new PointerEventData(Globals.admin != null ? Globals.admin.eventSystem : null);
 	}
@@ -261,14 +275,31 @@ public class GamePlayer {
 
 	// The active object with that name or path (a path's end may be given); one that can take the command, on screen and in front first.
 	GameObject Find(string name, Func<GameObject, bool> fits) {
+		name = name.Trim().Trim('"');
 		if (name.Length == 0) { Say("missing object name"); return null; }
 		List<GameObject> found = EngineLoop.AllGameObjects().Where(g => g.activeInHierarchy && ("/" + PathOf(g)).EndsWith("/" + name)).ToList();
 		if (found.Count == 0) found = EngineLoop.AllGameObjects().Where(g => g.activeInHierarchy && string.Equals(g.name, name, StringComparison.OrdinalIgnoreCase)).ToList();
 		if (found.Count == 0) { Say("Nothing named " + name + " is on screen"); return null; }
-		return found.OrderByDescending(g => (fits(g) ? 2 : 0) + (OnScreen(g.transform.position) ? 1 : 0)).ThenBy(g => g.transform.position.z).First();
+		return found.OrderByDescending(g => (fits(g) ? 2 : 0) + (OnScreen(g.transform.position) ? 1 : 0)).ThenBy(g => g.transform.position.z).ThenBy(g => PathOf(g).Length).First();
 	}
 
 	// ---- the text screen ----
+
+	// A text's lines that are on screen ("...", lines joined by \n), null when none is; p moves to the first of them when the text
+	// reaches past the screen's edge.
+	static string ShownLines(tk2dTextMesh text, ref Vector3 p) {
+		string[] rows = text.Lines(text.text.Replace("\r", "")).ToArray();
+		Bounds b = text.GetEstimatedMeshBoundsForString(text.text.Replace("\r", ""));
+		float scale = text.transform.lossyScale.y, step = b.size.y / rows.Length * scale, top = p.y + (b.center.y + b.extents.y) * scale;
+		Vector3 at = p;
+		List<int> seen = Enumerable.Range(0, rows.Length).Where(i => OnScreen(new Vector3(at.x, top - (i + 0.5f) * step, at.z))).ToList();
+		if (seen.Count == 0) return null;
+		if (seen.Count < rows.Length) {
+			p.y = top - (seen[0] + 0.5f) * step;
+			return "\"" + string.Join("\\n", seen.Select(i => rows[i])) + "\"";
+		}
+		return "\"" + text.text.Replace("\r", "").Replace("\n", "\\n") + "\"";
+	}
 
 	static bool OnScreen(Vector3 p) {
 		tk2dCamera cam = tk2dCamera.Instance;
@@ -279,31 +310,35 @@ public class GamePlayer {
 	}
 
 	// One line for each active object that shows something on screen, top to bottom and left to right:
-	// position, path, the text of its tk2dTextMesh ("...") or the name of its sprite ([...]), and its alpha when not 1.
+	// position, path, the text of its tk2dTextMesh ("...", only its lines on screen) or the name of its sprite ([...]), its colour when not white
+	// and its alpha when not 1. The first line: the screen's size, "fullscreen" when it is, and its orientation.
 	public string Screen() {
 		var lines = new List<KeyValuePair<Vector3, string>>();
 		foreach (GameObject g in EngineLoop.AllGameObjects()) {
 			if (!g.activeInHierarchy) continue;
 			Vector3 p = g.transform.position;
 			Vector3 s = g.transform.lossyScale;
-			if (s.x == 0f || s.y == 0f || !OnScreen(p)) continue;
+			if (s.x == 0f || s.y == 0f) continue;
 			string shows = null;
 			Color color = Color.white;
 			tk2dTextMesh text = g.GetComponent<tk2dTextMesh>();
 			tk2dBaseSprite sprite = g.GetComponent<tk2dBaseSprite>();
 			if (text != null && text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text)) {
-				shows = "\"" + text.text.Replace("\r", "").Replace("\n", "\\n") + "\"";
+				shows = ShownLines(text, ref p);
 				color = text.color;
+			} else if (!OnScreen(p)) {
+				continue;
 			} else if (sprite != null && sprite.isActiveAndEnabled && sprite.CurrentSprite != null) {
 				shows = "[" + sprite.CurrentSprite.name + "]";
 				color = sprite.color;
 			}
 			if (shows == null || color.a <= 0f) continue;
+			if (color.r < 1f || color.g < 1f || color.b < 1f) shows += string.Format(CultureInfo.InvariantCulture, " color {0:0.##},{1:0.##},{2:0.##}", color.r, color.g, color.b);
 			if (color.a < 1f) shows += string.Format(CultureInfo.InvariantCulture, " alpha {0:0.##}", color.a);
 			lines.Add(new KeyValuePair<Vector3, string>(p, string.Format(CultureInfo.InvariantCulture, "{0,6:0} {1,6:0}  {2}  {3}", p.x, p.y, PathOf(g), shows)));
 		}
 		StringBuilder sb = new StringBuilder();
-		sb.AppendLine(string.Format("--- screen {0}x{1} {2} ---", UnityEngine.Screen.width, UnityEngine.Screen.height, UnityEngine.Screen.orientation));
+		sb.AppendLine(string.Format("--- screen {0}x{1}{2} {3} ---", UnityEngine.Screen.width, UnityEngine.Screen.height, UnityEngine.Screen.fullScreen ? " fullscreen" : "", UnityEngine.Screen.orientation));
 		foreach (var l in lines.OrderByDescending(l => Math.Round(l.Key.y)).ThenBy(l => Math.Round(l.Key.x))) sb.AppendLine(l.Value);
 		return sb.ToString();
 	}

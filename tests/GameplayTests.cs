@@ -43,6 +43,11 @@ public class GameplayTests {
 			&& !l.Trim().StartsWith("0 ")).Select(l => l.Trim()).ToList();
 	}
 
+	// How many face-down cards the deck shows.
+	static int Deck(Game game) {
+		return game.Screen().Split('\n').Count(l => l.Trim().StartsWith("270 ") && l.Contains(" 240  Board/Cards/") && l.Contains("/SpriteBack"));
+	}
+
 	// Job 2: Random on the play screen deals 28 + 24 new cards; the same seeds deal them again.
 	[Fact]
 	public void RandomDealsNewCardsAndTheSameSeedsDealThemAgain() {
@@ -117,12 +122,13 @@ public class GameplayTests {
 			game.Run("tap Card HEARTS-13");
 			Assert.Equal("HEARTS-13 CLUBS-12", Column(game, 0));
 			Assert.Equal("DIAMONDS-02>0:25 DIAMONDS-05>CLUBS-06:20", Hints(game));
-			game.Run("tap Card HEARTS-10");
+			game.Run("tap \"Card HEARTS-10\"");
 			Assert.Equal("0 48", At(game, Face("HEARTS-10")));
 		}
 	}
 
-	// Job 8: draw 1 or 3 to the waste (3 shown at most), recycle after the last, and an undone recycle.
+	// Job 8: draw 1 or 3 to the waste (3 shown at most), recycle after the last, and an undone recycle (the deck empty again),
+	// then an undone draw and the draws after it.
 	[Theory]
 	[InlineData(false, 24, "180 240 Board/Cards/Card SPADES-13/SpriteCard [spades-13]")]
 	[InlineData(true, 8, "120 240 Board/Cards/Card SPADES-13/SpriteCard [spades-13]|150 240 Board/Cards/Card CLUBS-01/SpriteCard [clubs-01]|180 240 Board/Cards/Card SPADES-03/SpriteCard [spades-03]")]
@@ -137,9 +143,16 @@ public class GameplayTests {
 			game.Run("tap Pile");
 			Assert.Empty(Waste(game));
 			Assert.Equal(1, game.Board.numStockPasses);
+			Assert.Equal(24, Deck(game));
 			game.Run("key U");
 			Assert.Equal(last, Waste(game));
+			Assert.Equal(0, Deck(game));
 			Assert.Equal(0, game.Board.numStockPasses);
+			game.Run("key U");
+			Assert.Equal(draw3 ? 3 : 1, Deck(game));
+			game.Run("tap Pile");
+			Assert.Equal(last, Waste(game));
+			Assert.Equal(0, Deck(game));
 			game.Run("key S", "tap Pile");
 			Assert.Equal(firstWaste, waste());
 		}
@@ -190,7 +203,7 @@ public class GameplayTests {
 	public void HintShowsTheMovesInTurn() {
 		using (Game game = Deal(973, 1973)) {
 			game.Run("key H");
-			Assert.Contains("Board/SpriteHintBlackBackground  [black] alpha 0.45", game.Screen());
+			Assert.Contains("Board/SpriteHintBlackBackground  [black] color 0,0,0 alpha 0.45", game.Screen());
 			Assert.NotEqual("90 29", At(game, Face("DIAMONDS-01")));
 			game.Run("wait 0.5");
 			Assert.Equal("90 29", At(game, Face("DIAMONDS-01")));

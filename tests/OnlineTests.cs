@@ -155,14 +155,14 @@ public class OnlineTests {
 	public void UpgradeAndRestore() {
 		using (Game game = new Game(null, "--platform", "MacAppStore")) { // Restore shows on Mac and Android builds
 			Globals.options.groupShowAds = 1;
-			Assert.Equal(new[] { "Please wait..." }, Shown(game, InOptions("tap ButtonUpgrade", "wait 1", "tap ButtonRestore", "wait 1")));
+			Assert.Equal(new[] { "Please wait..." }, Shown(game, InOptions("tap ButtonUpgrade", "wait 3", "tap ButtonRestore", "wait 3")));
 			Assert.Contains("Store: not paid solitaireepic.pack1", game.Output);
 			Assert.Contains("Store: nothing to restore", game.Output);
 			Assert.False(Globals.admin.buyBehaviour.PanelWaiting.activeSelf);
 			Assert.False(Globals.options.kulKar);
 			Assert.Contains("ButtonUpgrade", game.Screen());
 			NorvitiaIapSystem.AnswerPaidForTests = true; // the player's start sets it back
-			Assert.Equal(new[] { "Please wait...", "Thank you for your purchase!" }, Shown(game, "tap ButtonUpgrade", "tap ButtonConfirm"));
+			Assert.Equal(new[] { "Please wait...", "Thank you for your purchase!" }, Shown(game, "tap ButtonUpgrade", "wait 3", "tap ButtonConfirm"));
 			Assert.True(Globals.options.kulKar);
 			Assert.False(Globals.admin.buyBehaviour.PanelWaiting.activeSelf);
 			Assert.DoesNotContain("ButtonUpgrade", game.Screen());

@@ -45,9 +45,9 @@ public class PanelsTests {
 			DateTime today = DateTime.Today, first = ThisMonth.AddMonths(-2);
 			game.Run("tap ButtonPlay", "tap ButtonDaily");
 			Assert.Equal(Text("MONTH " + today.Month.ToString("D2"), " " + today.Day), Shows(game, "PanelMainDaily/TextCurrentMonth"));
-			Assert.Equal("[day]", Shows(game, Cell(today) + "/SpriteBackground"));
+			Assert.Equal("[day] color 0.73,0.11,0.16", Shows(game, Cell(today) + "/SpriteBackground"));
 			Assert.Equal("[arrow-right] alpha 0.2", Shows(game, "ButtonNextMonth"));
-			if (today.Day > 1) Assert.Equal("[day] alpha 0.5", Shows(game, Cell(today.AddDays(-1)) + "/SpriteBackground"));
+			if (today.Day > 1) Assert.Equal("[day] color 0.5,0.5,0.5 alpha 0.5", Shows(game, Cell(today.AddDays(-1)) + "/SpriteBackground"));
 			if (today.AddDays(1).Month == today.Month) {
 				Assert.Null(Shows(game, Cell(today.AddDays(1)) + "/SpriteBackground"));
 				game.Run("tap " + Cell(today.AddDays(1)));
@@ -197,10 +197,21 @@ public class PanelsTests {
 		return Convert.ToString(items.Cast<Dictionary<string, object>>().First(d => (string)d["ID"] == id)["Value"]);
 	}
 
-	// Job 15: the toggles count (and are saved) when the panel closes; scoring at once.
+	// Job 15: the list scrolls to its lower rows, the scrollbar fading in; the toggles count (and are saved) when the panel closes;
+	// scoring at once.
 	[Fact]
 	public void OptionsTogglesAndScoringAreKeptWhenThePanelCloses() {
 		using (Game game = Open()) {
+			game.Run("tap ButtonOptions", "wait 2");
+			Assert.Null(Shows(game, "Item-14-CardBacks/Label"));
+			Assert.Null(Shows(game, "PanelMainOptions/ScrollableAreaBar/SpriteThumb"));
+			game.Run("scroll ScrollableArea 1");
+			Assert.Equal(Text("CARD BACKS"), Shows(game, "Item-14-CardBacks/Label"));
+			Assert.Equal("[scrollbar-thumb]", Shows(game, "PanelMainOptions/ScrollableAreaBar/SpriteThumb"));
+			Assert.Null(Shows(game, "Item-00-Language/Label"));
+			game.Run("scroll ScrollableArea 0");
+			Assert.Equal(Text("LANGUAGE"), Shows(game, "Item-00-Language/Label"));
+			game.Run("tap ButtonOptions");
 			game.Run("tap ButtonOptions", "tap CheckboxTime", "tap CheckboxSound", "tap CheckboxNotifications", "tap CheckboxDraw3",
 				"tap CheckboxVegasCumulative", "tap CheckboxShowFinishAnimation", "tap ButtonScoring", "tap ButtonScoring");
 			Assert.Equal(Text("OPTION SCORING VEGAS"), Shows(game, "LabelButtonScoring"));
@@ -243,6 +254,7 @@ public class PanelsTests {
 			Assert.Equal("0", Saved("s.o.vegasScore"));
 			string tap = game.Run("tap CheckedFullscreen");
 			Assert.Equal(platform != "PC", Screen.fullScreen);
+			Assert.Equal(platform != "PC" ? 1280 : 1152, Screen.width);
 			Assert.Equal(platform != "PC", tap.StartsWith("Nothing named"));
 		}
 	}
@@ -262,7 +274,14 @@ public class PanelsTests {
 			Assert.Null(Shows(game, "PanelTipsBox/TextPage"));
 
 			game.Run("tap PanelBarGameMenu/ButtonHelp");
-			Assert.Contains(Globals.textManager.GetText("HELP TIP 5"), Shows(game, "LabelHelpMessage"));
+			string top = Shows(game, "LabelHelpMessage");
+			Assert.Contains(Globals.textManager.GetText("HELP TIP 5"), top);
+			game.Run("scroll ScrollableArea 1");
+			string end = Shows(game, "LabelHelpMessage");
+			Assert.NotEqual(top, end);
+			Assert.EndsWith(Globals.textManager.GetText("HELP TIP 5").Split(' ').Last() + "\"", end);
+			game.Run("tap PanelMainHelp/ButtonBack", "tap ButtonHelp");
+			Assert.Equal(top, Shows(game, "LabelHelpMessage"));
 			game.Run("tap PanelMainHelp/ButtonBack", "tap ButtonCredits");
 			Assert.Equal(Text("CREDITS TEXT").Replace("\r\n", "\\n"), Shows(game, "LabelCredits"));
 			game.Run("tap PanelMainCredits/ButtonBack", "tap ButtonMoreGames");

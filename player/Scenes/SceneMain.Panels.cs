@@ -53,13 +53,15 @@ public static partial class SceneMain {
 	}
 
 	// A vertical scrollable area under the title (content in its first child), its scrollbar along the right edge
-	// and the ScrollHelperBehavior that fades the scrollbar's sprites.
-	static tk2dUIScrollableArea ScrollList(GameObject parent, string name, float top, out tk2dUIScrollbar bar, out ScrollHelperBehavior helper) {
+	// and the ScrollHelperBehavior that fades the scrollbar's sprites; a scroll sends OnScroll to the panel.
+	static tk2dUIScrollableArea ScrollList(Component panel, GameObject parent, string name, float top, out tk2dUIScrollbar bar, out ScrollHelperBehavior helper) {
 		tk2dUIScrollableArea area = SceneKit.Add<tk2dUIScrollableArea>(parent, name);
 		area.gameObject.AddComponent<BoxCollider>().size = new Vector3(600f, 500f, 1f);
-		SceneKit.Child(area.gameObject, "Content");
+		area.contentContainer = SceneKit.Child(area.gameObject, "Content");
+		area.SendMessageTarget = panel.gameObject;
+		area.SendMessageOnScrollMethodName = "OnScroll";
 		TopRow(area.gameObject, 0f, top, top);
-		bar = SceneKit.Add<tk2dUIScrollbar>(parent, name + "Bar");
+		bar = area.scrollBar = SceneKit.Add<tk2dUIScrollbar>(parent, name + "Bar");
 		KxGuiAnchorData l = SceneKit.Place(H.Right, V.Upper, -20f, top), p = SceneKit.Place(H.Right, V.Upper, -20f, top);
 		l.uiScrollbar = p.uiScrollbar = bar;
 		l.uiScrollbarLengthSubtract = p.uiScrollbarLengthSubtract = -top + 20f;
@@ -86,7 +88,7 @@ public static partial class SceneMain {
 		OptionsBehaviour o = MainPanel<OptionsBehaviour>("PanelMainOptions", -25f, "OPTIONS");
 		admin.optionsBehaviour = o;
 		admin.transformPanelMainOptions = o.transform;
-		o.ScrollableArea = ScrollList(o.gameObject, "ScrollableArea", -90f, out o.Scrollbar, out o.ScrollHelper);
+		o.ScrollableArea = ScrollList(o, o.gameObject, "ScrollableArea", -90f, out o.Scrollbar, out o.ScrollHelper);
 		GameObject content = Content(o.ScrollableArea);
 
 		// The upgrade item sits above the sorted items (OnOrientationChanged leaves its row free while not Platinum).
@@ -177,7 +179,7 @@ public static partial class SceneMain {
 		tk2dUIScrollableArea area = SceneKit.Add<tk2dUIScrollableArea>(OptionsRow(parent, name, textId), "ScrollableArea", -90f, 0f);
 		area.scrollAxes = tk2dUIScrollableArea.Axes.XAxis;
 		area.gameObject.AddComponent<BoxCollider>().size = new Vector3(380f, 96f, 1f);
-		SceneKit.Child(area.gameObject, "Content");
+		area.contentContainer = SceneKit.Child(area.gameObject, "Content");
 		KxGuiAnchorData l = SceneKit.Place(H.None, V.None), p = SceneKit.Place(H.None, V.None);
 		l.uiScrollableArea = p.uiScrollableArea = area;
 		l.uiScrollableAreaVisibleAreaLengthSubtract = 720f;
@@ -218,13 +220,14 @@ public static partial class SceneMain {
 		g.GoButtonOnStats = SceneKit.Sprite(tabStats, "SpriteOn", "tab-on", 0f, 0f, 0.1f).gameObject;
 
 		g.GoGoals = SceneKit.Child(p, "Goals");
-		g.ScrollableArea = ScrollList(g.GoGoals, "ScrollableArea", -180f, out g.Scrollbar, out g.ScrollHelper);
+		g.ScrollableArea = ScrollList(g, g.GoGoals, "ScrollableArea", -180f, out g.Scrollbar, out g.ScrollHelper);
 		g.ColliderScrollableArea = g.ScrollableArea.GetComponent<BoxCollider>();
 		g.TransformListParent = Content(g.ScrollableArea).transform;
 
 		g.GoStats = SceneKit.Child(p, "Stats");
-		g.ScrollableAreaStats = ScrollList(g.GoStats, "ScrollableAreaStats", -180f, out g.ScrollbarStats, out g.ScrollHelperStats);
-		g.ScrollableAreaStats.ContentLength = 1200f;
+		g.ScrollableAreaStats = ScrollList(g, g.GoStats, "ScrollableAreaStats", -180f, out g.ScrollbarStats, out g.ScrollHelperStats);
+		g.ScrollableAreaStats.ContentLength = 1280f; // the stats text's 38 lines and a margin; visible: the part above the reset button
+		g.ScrollableAreaStats.VisibleAreaLength = 480f;
 		GameObject stats = Content(g.ScrollableAreaStats);
 		g.TextStatsHeaders = SceneKit.Text(stats, "TextStatsHeaders", -280f, 0f);
 		g.TextStatsHeaders.anchor = TextAnchor.UpperLeft;
@@ -249,7 +252,7 @@ public static partial class SceneMain {
 		admin.helpBehaviour = h;
 		admin.transformPanelMainHelp = h.transform;
 		BackButton(h);
-		h.ScrollableArea = ScrollList(h.gameObject, "ScrollableArea", -90f, out h.Scrollbar, out h.ScrollHelper);
+		h.ScrollableArea = ScrollList(h, h.gameObject, "ScrollableArea", -90f, out h.Scrollbar, out h.ScrollHelper);
 		h.LabelHelpMessage = SceneKit.Text(Content(h.ScrollableArea), "LabelHelpMessage", 0f, 0f);
 		h.LabelHelpMessage.anchor = TextAnchor.UpperCenter;
 		// the help text wraps to the screen's width

@@ -287,6 +287,7 @@ public class OptionsBehaviour : NorvitiaPanel {
 	public void CheckedFullscreen() {
 		ClickedCheckbox();
 		Screen.fullScreen = !Screen.fullScreen;
+		Globals.admin.StartCoroutine("ThreadWaitFullscreen");
 
 		Invoke("UpdateUiElements", 3);
 	}

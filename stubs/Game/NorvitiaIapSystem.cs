@@ -7,7 +7,7 @@ using UnityEngine;
 
 public class NorvitiaIapSystem
 {
-	public const float ANSWER_DELAY = 1f;		// the store's answer comes after this many game seconds
+	public const float ANSWER_DELAY = 3f;		// the store's answer comes after this many game seconds
 
 	public static NorvitiaIapSystem Instance = new NorvitiaIapSystem();
 	public static bool AnswerPaidForTests = false;

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.WWW, WWWForm and AssetBundle (Unity engine): file:// addresses are read from disk at once, http(s) ones are
 // sent with HttpClient (a WWWForm as a POST form). The environment variable UNITY_WWW_MAP="prefix=replacement;prefix2=replacement2"
-// rewrites the first matching address prefix before fetching, so fixed addresses can point at this machine.
+// rewrites the first matching address prefix before fetching, so fixed addresses can point at this machine. While
+// Application.internetReachability is NotReachable an http(s) address fails, as on a device with no connection.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,7 +28,12 @@ namespace UnityEngine
 			string target = Map(url);
 			try
 			{
-				if (target.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+				if (Application.internetReachability == NetworkReachability.NotReachable && url.StartsWith("http", StringComparison.OrdinalIgnoreCase))
+				{
+					failure = "Could not resolve host: no internet connection";
+					done = true;
+				}
+				else if (target.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
 				{
 					string path = Uri.UnescapeDataString(target.Substring(7));
 					if (File.Exists(path)) data = File.ReadAllBytes(path); else failure = "Couldn't open file " + path;

@@ -32,7 +32,8 @@ public class tk2dTextMesh : MonoBehaviour
 		return new Bounds(new Vector3((1 - a % 3) * size.x / 2f, (a / 3 - 1) * size.y / 2f, 0f), size);
 	}
 
-	IEnumerable<string> Lines(string str)
+	/// The lines a string shows in, wrapped at wordWrapWidth.
+	public IEnumerable<string> Lines(string str)
 	{
 		int max = wordWrapWidth > 0 ? Math.Max(1, (int)(wordWrapWidth / CharWidth)) : int.MaxValue;
 		foreach (string paragraph in str.Split('\n'))

@@ -1,7 +1,7 @@
 // Stand-in for 2D Toolkit's UI (tk2dUIItem, tk2dUIToggleControl, tk2dUIScrollableArea, tk2dUIScrollbar, tk2dUIMask, tk2dUIManager,
 // tk2dUIAudioManager): a click (SimulateClick, which the player's tap calls) raises OnClick and sends the click message to the target;
-// a toggle flips on its item's click and sends its message, its on/off state objects showing its state; scroll areas, scrollbars
-// and masks keep their values.
+// a toggle flips on its item's click and sends its message, its on/off state objects showing its state; a scroll area moves its
+// content along its axis by its Value, follows its scrollbar's Value and sends its scroll message; masks keep their size.
 using System;
 using UnityEngine;
 
@@ -67,7 +67,47 @@ public class tk2dUIScrollableArea : MonoBehaviour
 	public static tk2dUIScrollableArea ActiveSwipeList;
 
 	public Axes scrollAxes = Axes.YAxis;
-	public float ContentLength, VisibleAreaLength;
+	public GameObject contentContainer;
+	public tk2dUIScrollbar scrollBar;
+	public GameObject SendMessageTarget;
+	public string SendMessageOnScrollMethodName = "";
+	float contentLength, visibleAreaLength, value;
+
+	public float ContentLength { get { return contentLength; } set { contentLength = value; MoveContent(); } }
+	public float VisibleAreaLength { get { return visibleAreaLength; } set { visibleAreaLength = value; MoveContent(); } }
+
+	/// Where the visible part is: 0 at the start of the content, 1 at its end. With a scrollbar the value goes through it.
+	public float Value
+	{
+		get { return value; }
+		set { if (scrollBar != null) scrollBar.Value = value; else ScrollTo(value); }
+	}
+
+	void Awake()
+	{
+		if (scrollBar != null) scrollBar.OnScroll += bar => ScrollTo(bar.Value);
+	}
+
+	// A new place moves the content and sends the scroll message to SendMessageTarget.
+	void ScrollTo(float to)
+	{
+		to = Mathf.Clamp(to, 0f, 1f);
+		if (to == value) return;
+		value = to;
+		MoveContent();
+		if (SendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnScrollMethodName))
+			SendMessageTarget.SendMessage(SendMessageOnScrollMethodName, this, SendMessageOptions.RequireReceiver);
+	}
+
+	// The content moves up (Y axis) or left (X axis) by Value times the length that does not fit.
+	void MoveContent()
+	{
+		if (contentContainer == null) return;
+		float offset = value * Mathf.Max(0f, contentLength - visibleAreaLength);
+		Vector3 p = contentContainer.transform.localPosition;
+		if (scrollAxes == Axes.YAxis) p.y = offset; else p.x = -offset;
+		contentContainer.transform.localPosition = p;
+	}
 }
 
 public class tk2dUIScrollbar : MonoBehaviour
@@ -75,9 +115,26 @@ public class tk2dUIScrollbar : MonoBehaviour
 	public enum Axes { XAxis, YAxis }
 
 	public Axes scrollAxes = Axes.YAxis;
-	public float Value, scrollBarLength;
+	public float scrollBarLength;
 	/// How far one mouse-wheel step scrolls when there is no scrollbar (Norvitia's addition to tk2d).
 	public float WITHOUT_SCROLLBAR_FIXED_SCROLL_WHEEL_PERCENT;
+	float value;
+
+	[field: NonSerialized]
+	public event Action<tk2dUIScrollbar> OnScroll;
+
+	/// The thumb's place, 0 to 1; a change raises OnScroll.
+	public float Value
+	{
+		get { return value; }
+		set
+		{
+			float v = Mathf.Clamp(value, 0f, 1f);
+			if (v == this.value) return;
+			this.value = v;
+			if (OnScroll != null) OnScroll(this);
+		}
+	}
 }
 
 public class tk2dUIMask : MonoBehaviour

@@ -177,6 +177,7 @@ public class Stock : NorvitiaMonoBehaviour, IPointerClickHandler {
             }
         }
         if (index <= listCards.Count) {
+            if (index == 0) HideShownStockCards(); // a recycle undone: every card is on the waste again
             ShowCurrentCards(true);
         } else {
             index = (useDraw3 ? -3 : -1);
