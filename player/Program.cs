@@ -288,8 +288,9 @@ public class GamePlayer {
 	// A text's lines that are on screen ("...", lines joined by \n), null when none is; p moves to the first of them when the text
 	// reaches past the screen's edge.
 	static string ShownLines(tk2dTextMesh text, ref Vector3 p) {
-		string[] rows = text.Lines(text.text.Replace("\r", "")).ToArray();
-		Bounds b = text.GetEstimatedMeshBoundsForString(text.text.Replace("\r", ""));
+		string shown = text.text.Replace("\r", "");
+		string[] rows = text.Lines(shown).ToArray();
+		Bounds b = text.GetEstimatedMeshBoundsForString(shown);
 		float scale = text.transform.lossyScale.y, step = b.size.y / rows.Length * scale, top = p.y + (b.center.y + b.extents.y) * scale;
 		Vector3 at = p;
 		List<int> seen = Enumerable.Range(0, rows.Length).Where(i => OnScreen(new Vector3(at.x, top - (i + 0.5f) * step, at.z))).ToList();
@@ -298,7 +299,7 @@ public class GamePlayer {
 			p.y = top - (seen[0] + 0.5f) * step;
 			return "\"" + string.Join("\\n", seen.Select(i => rows[i])) + "\"";
 		}
-		return "\"" + text.text.Replace("\r", "").Replace("\n", "\\n") + "\"";
+		return "\"" + shown.Replace("\n", "\\n") + "\"";
 	}
 
 	static bool OnScreen(Vector3 p) {
