@@ -1,9 +1,11 @@
 // Stand-in for UnityEngine.WWW, WWWForm and AssetBundle (Unity engine): file:// addresses are read from disk at once, http(s) ones are
 // sent with HttpClient (a WWWForm as a POST form). The environment variable UNITY_WWW_MAP="prefix=replacement;prefix2=replacement2"
 // rewrites the first matching address prefix before fetching, so fixed addresses can point at this machine. While
-// Application.internetReachability is NotReachable an http(s) address fails, as on a device with no connection.
+// Application.internetReachability is NotReachable an http(s) address fails, as on a device with no connection. The game clock
+// runs frames faster than real time, so while a request is out, game time since it was sent does not run ahead of real time.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -20,6 +22,8 @@ namespace UnityEngine
 		byte[] data;
 		string failure, cacheFile;
 		bool done;
+		readonly double sentAt = Time.timeD;
+		readonly Stopwatch clock = Stopwatch.StartNew();
 
 		public WWW(string url) : this(url, (WWWForm)null) { }
 
@@ -68,7 +72,12 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (!done && request != null && request.IsCompleted) Finish();
+				if (!done && request != null)
+				{
+					double ahead = Time.timeD - sentAt - clock.Elapsed.TotalSeconds;
+					if (ahead > 0) ((IAsyncResult)request).AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(ahead));
+					if (request.IsCompleted) Finish();
+				}
 				return done;
 			}
 		}
