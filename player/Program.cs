@@ -125,6 +125,8 @@ public class GamePlayer {
 		foreach (var kv in firstStatics) {
 			FieldInfo f = kv.Key;
 			object now = f.GetValue(null), first = kv.Value;
+			if (now == null && (first is ArrayList || first is Hashtable) && !f.FieldType.IsArray && !f.IsInitOnly) // the game set it to null: a new one, filled below
+				f.SetValue(null, now = Activator.CreateInstance(f.FieldType));
 			if (now is IList l && first is ArrayList items && !(now is Array)) {
 				l.Clear();
 				foreach (object o in items) l.Add(o);

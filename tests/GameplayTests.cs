@@ -296,6 +296,23 @@ public class GameplayTests {
 		}
 	}
 
+	// Job 28: an anchor that keeps its own place on an axis adds its offset once, however often it lays out; a vertical list's
+	// visible length follows the screen's height.
+	[Fact]
+	public void AnchorsAddTheirOffsetOnceAndFitVerticalListsToTheHeight() {
+		using (Game game = new Game()) {
+			tk2dUIScrollableArea area = SceneKit.Add<tk2dUIScrollableArea>(null, "List", 100f, 50f);
+			area.scrollAxes = tk2dUIScrollableArea.Axes.YAxis;
+			KxGuiAnchorData place = SceneKit.Place(KxGuiAnchorData.AnchorHorizontal.None, KxGuiAnchorData.AnchorVertical.None, 10f, 20f);
+			place.uiScrollableArea = area;
+			place.uiScrollableAreaVisibleAreaLengthSubtract = 200f;
+			SceneKit.Anchor(area.gameObject, place, place);
+			game.Run("orientation portrait", "wait 2", "orientation landscape", "wait 2");
+			Assert.Equal((110f, 70f), (area.transform.localPosition.x, area.transform.localPosition.y));
+			Assert.Equal(Mathf.Abs(tk2dCamera.Instance.ScreenExtents.height) - 200f, area.VisibleAreaLength);
+		}
+	}
+
 	// The move rules: alternating colours one lower on the tableau, same suit one higher on a foundation.
 	[Theory]
 	[InlineData(Card.CARD_SUIT.HEARTS, 9, Card.CARD_SUIT.SPADES, 10, true, false)]

@@ -1,11 +1,18 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
 // The engine stand-in and the game keep static state: the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+static class FirstStatics {
+	// The player takes the game's statics as a new process has them before any test sets one (the save rules set Globals.saveManager).
+	[ModuleInitializer]
+	internal static void Take() { RuntimeHelpers.RunClassConstructor(typeof(GamePlayer).TypeHandle); }
+}
 
 // The player started as `dotnet run --project player -- --data DIR [options]` would start it, with its output kept.
 public sealed class Game : IDisposable {

@@ -82,6 +82,20 @@ public class LibraryTests {
 		} finally { NorvitiaPlatform.platformType = was; }
 	}
 
+	// The OS version checks read the whole major version: Android 10 and iOS 10 are not older than 8, 5 or 6.
+	[Theory]
+	[InlineData("Android OS 10 / API-29 (QKQ1.190910.002/V12.0.3.0)", false, false, false)]
+	[InlineData("Android OS 7.1.2 / API-25 (N2G47H/4.0)", true, false, false)]
+	[InlineData("iPhone OS 10.3.3", false, false, false)]
+	[InlineData("iPhone OS 4.2.1", false, true, true)]
+	public void OsChecksReadTheWholeMajorVersion(string os, bool belowAndroid8, bool belowIos5, bool belowIos6) {
+		string was = SystemInfo.operatingSystem;
+		SystemInfo.operatingSystem = os;
+		try {
+			Assert.Equal((belowAndroid8, belowIos5, belowIos6), (Globals.HasBelowAndroid8(), Globals.HasBelowIos5(), Globals.HasBelowIos6()));
+		} finally { SystemInfo.operatingSystem = was; }
+	}
+
 	[Fact]
 	public void LanguageNamesRoundTripAndTextsKeepColourCodes() {
 		using (Game game = new Game()) {

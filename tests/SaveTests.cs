@@ -101,16 +101,17 @@ public class SaveTests {
 		Assert.Equal(expected, GetBool("k", !expected, SaveType.Cloud, rule));
 	}
 
-	// Strings keep the local value (the cloud's when there is none) unless a merge function joins them.
+	// Strings keep the local value (the cloud's when it is empty or not saved) unless a merge function joins them.
 	[Theory]
 	[InlineData("a;b;", "b;c;", true, "a;b;c;")]
 	[InlineData("a;", "c;", false, "a;")]
 	[InlineData("", "c;", false, "c;")]
+	[InlineData(null, "c;", false, "c;")]
 	public void StringRules(string local, string cloud, bool merge, string expected) {
 		Globals.saveManager = new NorvitiaSaveManager();
-		SetString("k", local);
+		if (local != null) SetString("k", local);
 		Globals.saveManager.AddSavegameItem(new SavegameItem("k", cloud), SaveType.Cloud);
-		Assert.Equal(expected, GetString("k", "", SaveType.Cloud, merge ? Globals.MergeUniqueStringItems : null));
+		Assert.Equal(expected, GetString("k", "default", SaveType.Cloud, merge ? Globals.MergeUniqueStringItems : null));
 	}
 
 	// GetSaveAsString put under PlayerPrefs "c.save" is what LoadItems(Cloud) reads, into the cloud list only.

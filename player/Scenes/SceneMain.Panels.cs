@@ -354,7 +354,7 @@ public static partial class SceneMain {
 	// The house banner (NorvitiaAdBanner keeps working while its panel is hidden) and the interstitial panel.
 	static void BuildAds(Admin admin) {
 		NorvitiaAdBanner banner = SceneKit.Add<NorvitiaAdBanner>(null, "NorvitiaAdBanner", 0f, 0f, -35f);
-		banner.MaterialBannerAd = new Material();
+		banner.MaterialBannerAd = new Material(Shader.Find("Unlit/Texture"));
 		admin.norvitiaAdBanner = banner;
 		GameObject panel = SceneKit.Child(banner.gameObject, "PanelNorvitiaAdBanner");
 		admin.transformPanelNorvitiaAdBanner = panel.transform;

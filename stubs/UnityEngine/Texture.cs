@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Texture, Texture2D, TextureFormat and Material (Unity engine): no pixels are kept; LoadImage reads
+// Stand-in for UnityEngine.Texture, Texture2D, TextureFormat, Material and Shader (Unity engine): no pixels are kept; LoadImage reads
 // the width and height from PNG and JPEG data (anything else gives Unity's 8x8 "?" picture and false).
 namespace UnityEngine
 {
@@ -45,5 +45,14 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Texture mainTexture;
+		public Shader shader;
+
+		public Material(Shader shader) { this.shader = shader; }
+	}
+
+	/// <summary>A shader is only its name here: there is no renderer.</summary>
+	public class Shader : Object
+	{
+		public static Shader Find(string name) { return new Shader { name = name }; }
 	}
 }

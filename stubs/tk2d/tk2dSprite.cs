@@ -56,7 +56,7 @@ public class tk2dSlicedSprite : tk2dBaseSprite
 
 public class tk2dSpriteCollectionData : MonoBehaviour
 {
-	public Material[] materialInsts = { new Material() };
+	public Material[] materialInsts = { new Material(Shader.Find("tk2d/BlendVertexColor")) };
 
 	/// The collection for the current platform: there is one set of atlases here, so it is this one.
 	public tk2dSpriteCollectionData inst { get { return this; } }

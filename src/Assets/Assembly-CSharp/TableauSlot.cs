@@ -29,7 +29,7 @@ public class TableauSlot : NorvitiaMonoBehaviour, IDropHandler, IPointerClickHan
                 }
                 if (Globals.admin.board.arrayTableauCards[index] != null) {
                     Card card = Globals.admin.board.arrayTableauCards[index].FindLastChildCard();
-                    if (card != null && card != this) {
+                    if (card != null && card != component) {
                         ExecuteEvents.Execute<IDropHandler>(card.gameObject, eventData, ExecuteEvents.dropHandler);
                     } else {
                         component.FlyCard(component.currentPosition, null, false, false, false, 0.35f, 0f, false);

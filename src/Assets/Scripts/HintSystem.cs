@@ -194,7 +194,7 @@ public class HintSystem {
 				}
 
 				foundWorked = false;
-				index = Globals.admin.board.stock.listCards.Count - 3;
+				index = Mathf.Max(Globals.admin.board.stock.listCards.Count - 3, 0);
 				while (index >= 0) {
 					if (index >= 0 && index < Globals.admin.board.stock.listCards.Count) {
 						if (CheckCardHint(Globals.admin.board.stock.listCards[index], false, false, true, 0)) {

@@ -75,7 +75,8 @@ public class NorvitiaAdBanner : MonoBehaviour
 					{
 						if (array[i].ToLower().Contains(Globals.options.language.ToLower()))
 						{
-							this.imageUrl = array[i].ToLower().Replace(Globals.options.language.ToLower() + "=", string.Empty);
+							int at = array[i].ToLower().IndexOf(Globals.options.language.ToLower() + "=");
+							this.imageUrl = (at < 0) ? array[i] : array[i].Remove(at, Globals.options.language.Length + 1);
 						}
 					}
 				}
@@ -131,6 +132,7 @@ public class NorvitiaAdBanner : MonoBehaviour
 						Texture2D textureNonReadable = (!string.IsNullOrEmpty(errorString)) ? null : this.downloadingFile.textureNonReadable;
 						byte[] bytes = (!string.IsNullOrEmpty(errorString)) ? null : this.downloadingFile.bytes;
 						finished = true;
+						this.downloadingFile.Dispose();
 						this.downloadingFile = null;
 						if (errorString == null && textureNonReadable != null)
 						{

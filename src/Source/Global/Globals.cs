@@ -548,7 +548,7 @@ public static class Globals
 	public static bool HasBelowIos5()
 	{
 		string _osString = SystemInfo.operatingSystem;
-		return (_osString.Contains("iPhone OS 1") || _osString.Contains("iPhone OS 2") || _osString.Contains("iPhone OS 3") || _osString.Contains("iPhone OS 4"));
+		return (_osString.Contains("iPhone OS 1.") || _osString.Contains("iPhone OS 2") || _osString.Contains("iPhone OS 3") || _osString.Contains("iPhone OS 4"));
 	}
 
 	/// <summary>
@@ -557,7 +557,7 @@ public static class Globals
 	public static bool HasBelowIos6()
 	{
 		string _osString = SystemInfo.operatingSystem;
-		return (_osString.Contains("iPhone OS 1") || _osString.Contains("iPhone OS 2") || _osString.Contains("iPhone OS 3") || _osString.Contains("iPhone OS 4") || _osString.Contains("iPhone OS 5"));
+		return (_osString.Contains("iPhone OS 1.") || _osString.Contains("iPhone OS 2") || _osString.Contains("iPhone OS 3") || _osString.Contains("iPhone OS 4") || _osString.Contains("iPhone OS 5"));
 	}
 
 	/// <summary>
@@ -566,7 +566,7 @@ public static class Globals
 	public static bool HasBelowAndroid8()
 	{
 		string _osString = SystemInfo.operatingSystem;
-		return (_osString.Contains("Android OS 1") || _osString.Contains("Android OS 2") || _osString.Contains("Android OS 3") || _osString.Contains("Android OS 4")
+		return (_osString.Contains("Android OS 1.") || _osString.Contains("Android OS 2") || _osString.Contains("Android OS 3") || _osString.Contains("Android OS 4")
 			|| _osString.Contains("Android OS 5") || _osString.Contains("Android OS 6") || _osString.Contains("Android OS 7"));
 	}
 

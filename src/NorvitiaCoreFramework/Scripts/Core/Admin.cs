@@ -431,14 +431,14 @@ public class Admin : MonoBehaviour
 			POSITION_BAR_PANEL_HIDE = new Vector3(-(BAR_MENU_WIDTH + 10), 0, 0);
 			POSITION_MAIN_PANEL_HIDE = new Vector3(0, tk2dCameraGame.ScreenExtents.height + 10, 0);
 			POSITION_BOTTOM_SMALL_PANEL_HIDE = new Vector3(0, -(tk2dCameraGame.ScreenExtents.height / 2 + 10), 0);
-			POSITION_TOP_SMALL_PANEL_HIDE = new Vector3(0, -(tk2dCameraGame.ScreenExtents.height / 2 + 10), 0);
+			POSITION_TOP_SMALL_PANEL_HIDE = new Vector3(0, tk2dCameraGame.ScreenExtents.height / 2 + 10, 0);
 		}
 		else
 		{
 			POSITION_BAR_PANEL_HIDE = new Vector3(0, -(BAR_MENU_HEIGHT + 10), 0);
 			POSITION_MAIN_PANEL_HIDE = new Vector3(0, tk2dCameraGame.ScreenExtents.height + 10, 0);
 			POSITION_BOTTOM_SMALL_PANEL_HIDE = new Vector3(0, -(tk2dCameraGame.ScreenExtents.height / 2 + 10), 0);
-			POSITION_TOP_SMALL_PANEL_HIDE = new Vector3(0, -(tk2dCameraGame.ScreenExtents.height / 2 + 10), 0);
+			POSITION_TOP_SMALL_PANEL_HIDE = new Vector3(0, tk2dCameraGame.ScreenExtents.height / 2 + 10, 0);
 		}
     }
 	
@@ -676,7 +676,7 @@ public class Admin : MonoBehaviour
 			correctHeight = Globals.CheckIsLandscape(currentOrientation) ? Mathf.Min(cameraGame.pixelWidth, cameraGame.pixelHeight) : Mathf.Max(cameraGame.pixelWidth, cameraGame.pixelHeight);
 
 			yield return new WaitForEndOfFrame();
-		} while (cameraGame.pixelWidth != correctWidth && cameraGame.pixelHeight != correctHeight);
+		} while (cameraGame.pixelWidth != correctWidth || cameraGame.pixelHeight != correctHeight);
 
 		Globals.Log("Orientation: " + currentOrientation + ", Correct Resolution: " + correctWidth + "x" + correctHeight + ", Current Resolution: " + cameraGame.pixelWidth + "x" + cameraGame.pixelHeight);
 		ResizedWindow();

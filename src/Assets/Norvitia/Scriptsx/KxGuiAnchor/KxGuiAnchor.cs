@@ -12,6 +12,7 @@ public class KxGuiAnchor : MonoBehaviour
     private KxGuiAnchorData ActiveOrientation;
 
     private Transform __transform;
+    private Vector3 appliedOffset; // the offset added last time, taken off again where an axis keeps its own position
     private Transform trans
     {
         get
@@ -82,7 +83,7 @@ public class KxGuiAnchor : MonoBehaviour
             case KxGuiAnchorData.AnchorHorizontal.Left: xPos = screenLeft; break;
             case KxGuiAnchorData.AnchorHorizontal.Center: xPos = screenMiddleHorizontal; break;
             case KxGuiAnchorData.AnchorHorizontal.Right: xPos = screenRight; break;
-            case KxGuiAnchorData.AnchorHorizontal.None: xPos = origPositionOfSprite.x; break;
+            case KxGuiAnchorData.AnchorHorizontal.None: xPos = origPositionOfSprite.x - appliedOffset.x; break;
         }
 
         switch (ActiveOrientation.anchorVertical)
@@ -90,7 +91,7 @@ public class KxGuiAnchor : MonoBehaviour
             case KxGuiAnchorData.AnchorVertical.Upper: yPos = screenTop; break;
             case KxGuiAnchorData.AnchorVertical.Middle: yPos = screenMiddleVertical; break;
             case KxGuiAnchorData.AnchorVertical.Lower: yPos = screenBottom; break;
-            case KxGuiAnchorData.AnchorVertical.None: yPos = origPositionOfSprite.y; break;
+            case KxGuiAnchorData.AnchorVertical.None: yPos = origPositionOfSprite.y - appliedOffset.y; break;
         }
 
         newPosition = new Vector3(xPos, yPos, origPositionOfSprite.z);
@@ -104,6 +105,7 @@ public class KxGuiAnchor : MonoBehaviour
             (ActiveOrientation.anchorOffsetUsePercentageY) ? (int)(ActiveOrientation.anchorOffset.y * height) : ActiveOrientation.anchorOffset.y,
             0
         );
+        appliedOffset = offset - newPosition;
 
         Vector3 TheVector = trans.localPosition;
 
@@ -257,6 +259,10 @@ public class KxGuiAnchor : MonoBehaviour
             if (ActiveOrientation.uiScrollableArea.scrollAxes == tk2dUIScrollableArea.Axes.XAxis)
             {
                  lengthVisibleArea = tk2dCamera.ScreenExtents.width - ActiveOrientation.uiScrollableAreaVisibleAreaLengthSubtract;
+            }
+            else
+            {
+                 lengthVisibleArea = Mathf.Abs(tk2dCamera.ScreenExtents.height) - ActiveOrientation.uiScrollableAreaVisibleAreaLengthSubtract;
             }
 
             ActiveOrientation.uiScrollableArea.VisibleAreaLength = lengthVisibleArea;

@@ -27,6 +27,8 @@ public class NorvitiaPlatform
 				break;
 			case PlatformType.GooglePlay:
 			case PlatformType.Amazon:
+			case PlatformType.Android:
+			case PlatformType.AmazonUnderground:
 				InitAndroid();
 				break;
 			case PlatformType.PC:

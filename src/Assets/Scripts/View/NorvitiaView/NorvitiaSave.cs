@@ -226,7 +226,7 @@ public class NorvitiaSave
 		{
 			return SpecialMergeFunction(oldValue, returnValue);
 		}
-		else if (String.IsNullOrEmpty(oldValue))
+		else if (String.IsNullOrEmpty(oldValue) || Globals.saveManager.GetSavegameItem(key, SaveType.Local) == null)
 		{
 			return returnValue;
 		}
