@@ -45,9 +45,8 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Texture mainTexture;
-		public Shader shader;
 
-		public Material(Shader shader) { this.shader = shader; }
+		public Material(Shader shader) { } // nothing reads the shader: there is no renderer
 	}
 
 	/// <summary>A shader is only its name here: there is no renderer.</summary>
