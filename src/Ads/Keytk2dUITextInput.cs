@@ -48,17 +48,17 @@ public class Keytk2dUITextInput : tk2dUITextInput
 
 	public override void SetCursorPosition()
 	{
-		float num = 1f;
-		float num2 = 0.002f;
+		float widthFactor = 1f;
+		float margin = 0.002f;
 		if (base.inputLabel.anchor == TextAnchor.MiddleLeft || base.inputLabel.anchor == TextAnchor.UpperLeft || base.inputLabel.anchor == TextAnchor.LowerLeft)
 		{
-			num = 2f;
+			widthFactor = 2f;
 		}
 		else if (base.inputLabel.anchor == TextAnchor.MiddleRight || base.inputLabel.anchor == TextAnchor.UpperRight || base.inputLabel.anchor == TextAnchor.LowerRight)
 		{
-			num = -2f;
-			num2 = 0.012f;
+			widthFactor = -2f;
+			margin = 0.012f;
 		}
-		base.cursor.transform.localPosition = new Vector3(this.inputLabel.transform.localPosition.x + (this.inputLabel.GetComponent<Renderer>().bounds.extents.x + num2) * num, base.cursor.transform.localPosition.y, base.cursor.transform.localPosition.z);
+		base.cursor.transform.localPosition = new Vector3(this.inputLabel.transform.localPosition.x + (this.inputLabel.GetComponent<Renderer>().bounds.extents.x + margin) * widthFactor, base.cursor.transform.localPosition.y, base.cursor.transform.localPosition.z);
 	}
 }

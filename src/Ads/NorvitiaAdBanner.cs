@@ -38,9 +38,9 @@ public class NorvitiaAdBanner : MonoBehaviour
 
 	public void SetClicked()
 	{
-		string @string = PlayerPrefs.GetString("BannerAlreadyClicked");
-		@string = @string + "|" + this.PromoId;
-		PlayerPrefs.SetString("BannerAlreadyClicked", @string);
+		string clickedIds = PlayerPrefs.GetString("BannerAlreadyClicked");
+		clickedIds = clickedIds + "|" + this.PromoId;
+		PlayerPrefs.SetString("BannerAlreadyClicked", clickedIds);
 		this.IsReady = false;
 	}
 
@@ -57,26 +57,26 @@ public class NorvitiaAdBanner : MonoBehaviour
 				return;
 			}
 		}
-		string[] array = text.Split(new string[]
+		string[] lines = text.Split(new string[]
 		{
 			"\n"
 		}, StringSplitOptions.None);
-		if (array.GetUpperBound(0) >= 2)
+		if (lines.GetUpperBound(0) >= 2)
 		{
-			string @string = PlayerPrefs.GetString("BannerAlreadyClicked");
-			this.PromoId = array[0].ToLower();
-			if (!@string.Contains(this.PromoId))
+			string clickedIds = PlayerPrefs.GetString("BannerAlreadyClicked");
+			this.PromoId = lines[0].ToLower();
+			if (!clickedIds.Contains(this.PromoId))
 			{
-				this.openUrl = array[1];
-				this.imageUrl = array[2];
-				if (array.GetUpperBound(0) >= 3 && !string.IsNullOrEmpty(Globals.options.language))
+				this.openUrl = lines[1];
+				this.imageUrl = lines[2];
+				if (lines.GetUpperBound(0) >= 3 && !string.IsNullOrEmpty(Globals.options.language))
 				{
-					for (int i = 3; i < array.GetUpperBound(0) + 1; i++)
+					for (int i = 3; i < lines.GetUpperBound(0) + 1; i++)
 					{
-						if (array[i].ToLower().Contains(Globals.options.language.ToLower()))
+						if (lines[i].ToLower().Contains(Globals.options.language.ToLower()))
 						{
-							int at = array[i].ToLower().IndexOf(Globals.options.language.ToLower() + "=");
-							this.imageUrl = (at < 0) ? array[i] : array[i].Remove(at, Globals.options.language.Length + 1);
+							int at = lines[i].ToLower().IndexOf(Globals.options.language.ToLower() + "=");
+							this.imageUrl = (at < 0) ? lines[i] : lines[i].Remove(at, Globals.options.language.Length + 1);
 						}
 					}
 				}
@@ -86,9 +86,9 @@ public class NorvitiaAdBanner : MonoBehaviour
 					if (File.Exists(cachedPath))
 					{
 						byte[] data = File.ReadAllBytes(cachedPath);
-						Texture2D texture2D = new Texture2D(1, 1, TextureFormat.RGB24, false);
-						texture2D.LoadImage(data);
-						this.ProcessImageFile(texture2D);
+						Texture2D texture = new Texture2D(1, 1, TextureFormat.RGB24, false);
+						texture.LoadImage(data);
+						this.ProcessImageFile(texture);
 					}
 					else
 					{

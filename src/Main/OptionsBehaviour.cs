@@ -498,7 +498,7 @@ public class OptionsBehaviour : NorvitiaPanel {
 	}
 
 	// Select the loaded background
-	public void SelectLoadedBackground(Texture2D t, BackgroundItem dbi) {
+	public void SelectLoadedBackground(Texture2D texture, BackgroundItem backgroundItem) {
 		if (IsDownloadingBackground == true) {
 			IsDownloadingBackground = false;
 			Globals.admin.popupMessageBehaviour.Show(Globals.textManager.GetText("background finished"), "check", false);
@@ -507,10 +507,10 @@ public class OptionsBehaviour : NorvitiaPanel {
 				CurrentBackgroundItem.SpriteSelected.gameObject.SetActive(false);
 			}
 
-			CurrentBackgroundItem = dbi;
+			CurrentBackgroundItem = backgroundItem;
 			CurrentBackgroundItem.SpriteSelected.gameObject.SetActive(true);
 			Globals.options.background = CurrentBackgroundItem.Background;
-			Globals.admin.scDataBackground.inst.materialInsts[0].mainTexture = t;
+			Globals.admin.scDataBackground.inst.materialInsts[0].mainTexture = texture;
 			if (Globals.admin.optionsBehaviour.PanelState == PANEL_STATE.SHOWING) {
 				Globals.admin.gameMenuBehaviour.ButtonClose();
 			}
@@ -564,15 +564,15 @@ public class OptionsBehaviour : NorvitiaPanel {
 	}
 
 	// Select the loaded card front set
-	public void SelectLoadedCardFrontSet(Texture2D t, CardFrontSetItem dcfi) {
+	public void SelectLoadedCardFrontSet(Texture2D texture, CardFrontSetItem cardFrontSetItem) {
 		if (CurrentCardFrontSetItem != null) {
 			CurrentCardFrontSetItem.SpriteSelected.gameObject.SetActive(false);
 		}
 
-		CurrentCardFrontSetItem = dcfi;
+		CurrentCardFrontSetItem = cardFrontSetItem;
 		CurrentCardFrontSetItem.SpriteSelected.gameObject.SetActive(true);
 		Globals.options.cardFrontSet = CurrentCardFrontSetItem.CardFrontSet;
-		Globals.admin.scDataCardFront.inst.materialInsts[0].mainTexture = t;
+		Globals.admin.scDataCardFront.inst.materialInsts[0].mainTexture = texture;
 		if (Globals.admin.optionsBehaviour.PanelState == PANEL_STATE.SHOWING) {
 			Globals.admin.gameMenuBehaviour.ButtonClose();
 		}

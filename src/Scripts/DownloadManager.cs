@@ -161,9 +161,7 @@ public class DownloadManager : MonoBehaviour
                         currentItem.onDownloadUpdate(1f);
                     }
                     
-                    Texture2D newT = null;
-
-                    newT = currentItem.wwwDownload.textureNonReadable;
+                    Texture2D newT = currentItem.wwwDownload.textureNonReadable;
                     
                     if (!CheckTexture(newT, ref currentItem)) 
                     {
@@ -377,12 +375,12 @@ public class DownloadManager : MonoBehaviour
         
         for (int i=0; i<listDownloads.Count; i++)
         {
-            DownloadManagerItem t = listDownloads[i];
-            if (t != null)
+            DownloadManagerItem item = listDownloads[i];
+            if (item != null)
             {
-                if (t.url == URL)
+                if (item.url == URL)
                 {
-                    return t;
+                    return item;
                 }
             }
         }

@@ -185,26 +185,26 @@ public class Stock : NorvitiaMonoBehaviour, IPointerClickHandler {
         }
     }
 
-    private void ShowCurrentCardsHide(int tempIndex) {
-        if (tempIndex >= 0 && tempIndex < listCards.Count) {
-            listCards[tempIndex].MoveToStock();
+    private void ShowCurrentCardsHide(int cardIndex) {
+        if (cardIndex >= 0 && cardIndex < listCards.Count) {
+            listCards[cardIndex].MoveToStock();
         }
     }
 
-    private void ShowCurrentCardsFlyHide(int tempIndex) {
-        if (tempIndex >= 0 && tempIndex < listCards.Count) {
-            listCards[tempIndex].MoveFlyToStock();
+    private void ShowCurrentCardsFlyHide(int cardIndex) {
+        if (cardIndex >= 0 && cardIndex < listCards.Count) {
+            listCards[cardIndex].MoveFlyToStock();
         }
     }
 
-    private void ShowCurrentCardsFly(int tempIndex, int multiply) {
+    private void ShowCurrentCardsFly(int cardIndex, int multiply) {
         int offset = (!Globals.options.useLeftHanded) ? CARD_OFFSET : CARD_OFFSET * -1;
-        if (tempIndex >= 0 && tempIndex < listCards.Count && !listCards[tempIndex].isFlying) {
-            listCards[tempIndex].spriteBack.gameObject.SetActive(value: false);
-            listCards[tempIndex].spriteCard.gameObject.SetActive(value: true);
-            listCards[tempIndex].SetNextZ();
-            listCards[tempIndex].SetCollider(true, null);
-            listCards[tempIndex].FlyCard(transformWaste.localPosition - new Vector3(offset * multiply, 0f, 0f), null, false, false, false, TIME_NEXT, 0f, true);
+        if (cardIndex >= 0 && cardIndex < listCards.Count && !listCards[cardIndex].isFlying) {
+            listCards[cardIndex].spriteBack.gameObject.SetActive(value: false);
+            listCards[cardIndex].spriteCard.gameObject.SetActive(value: true);
+            listCards[cardIndex].SetNextZ();
+            listCards[cardIndex].SetCollider(true, null);
+            listCards[cardIndex].FlyCard(transformWaste.localPosition - new Vector3(offset * multiply, 0f, 0f), null, false, false, false, TIME_NEXT, 0f, true);
         }
     }
 

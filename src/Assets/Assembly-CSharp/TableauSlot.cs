@@ -22,28 +22,28 @@ public class TableauSlot : NorvitiaMonoBehaviour, IDropHandler, IPointerClickHan
             return;
         }
         if (eventData.pointerDrag != null) {
-            Card component = eventData.pointerDrag.GetComponent<Card>();
-            if (component != null) {
-                if (component.IsCardInStockList() && !component.IsCardCurrentStockCard()) {
+            Card droppedCard = eventData.pointerDrag.GetComponent<Card>();
+            if (droppedCard != null) {
+                if (droppedCard.IsCardInStockList() && !droppedCard.IsCardCurrentStockCard()) {
                     return;
                 }
                 if (Globals.admin.board.arrayTableauCards[index] != null) {
                     Card card = Globals.admin.board.arrayTableauCards[index].FindLastChildCard();
-                    if (card != null && card != component) {
+                    if (card != null && card != droppedCard) {
                         ExecuteEvents.Execute<IDropHandler>(card.gameObject, eventData, ExecuteEvents.dropHandler);
                     } else {
-                        component.FlyCard(component.currentPosition, null, false, false, false, 0.35f, 0f, false);
+                        droppedCard.FlyCard(droppedCard.currentPosition, null, false, false, false, 0.35f, 0f, false);
                     }
                     return;
                 }
                 
-                if (component.cardNumber != 13)
+                if (droppedCard.cardNumber != 13)
                 {
-                    component.FlyCard(component.currentPosition, null, false, false, false, 0.35f, 0f, false);
+                    droppedCard.FlyCard(droppedCard.currentPosition, null, false, false, false, 0.35f, 0f, false);
                     return;
                 }
 
-                component.DoMoveToTableauTop(index);                
+                droppedCard.DoMoveToTableauTop(index);                
             }
         }
     }

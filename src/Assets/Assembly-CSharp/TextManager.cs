@@ -64,10 +64,10 @@ public class TextManager {
     }
 
     public void ReplaceOnAll(string find, string replace) {
-        foreach (KeyValuePair<string, TextCoreItem> text in textList) {
-            TextCoreItem value = text.Value;
-            if (value != null) {
-                value.text = value.text.Replace(find, replace);
+        foreach (KeyValuePair<string, TextCoreItem> entry in textList) {
+            TextCoreItem item = entry.Value;
+            if (item != null) {
+                item.text = item.text.Replace(find, replace);
             }
         }
     }

@@ -45,9 +45,9 @@ public class TipsBoxBehaviour : MonoBehaviour
         Globals.admin.transformPanelTipsBox.SetWithCurrentZ(Admin.POSITION_COMPLETELY_HIDDEN);
     }
 
-    void ShowLine(int index)
+    void ShowLine(int step)
     {
-        currentLine += index;
+        currentLine += step;
 
         if (currentLine>lines.GetUpperBound(0))
         {

@@ -406,7 +406,7 @@ public class Board : NorvitiaMonoBehaviour
 
 	public void DoAutocomplete()
 	{
-		FoundationSlot cs = null,ds = null, hs = null,ss = null;
+		FoundationSlot clubsSlot = null,diamondsSlot = null, heartsSlot = null,spadesSlot = null;
 		int i = 0;
 		
 		isAutocompleting = true;
@@ -414,34 +414,34 @@ public class Board : NorvitiaMonoBehaviour
 		i = 0;
 		if (foundations[i] != null && foundations[i].Count >= 1 && foundations[i][0] != null)
 		{
-			if (foundations[i][0].cardSuit == Card.CARD_SUIT.CLUBS) { cs = arrayFoundationSlots[i]; }
-			if (foundations[i][0].cardSuit == Card.CARD_SUIT.DIAMONDS) { ds = arrayFoundationSlots[i]; }
-			if (foundations[i][0].cardSuit == Card.CARD_SUIT.HEARTS) { hs = arrayFoundationSlots[i]; }
-			if (foundations[i][0].cardSuit == Card.CARD_SUIT.SPADES) { ss = arrayFoundationSlots[i]; }
+			if (foundations[i][0].cardSuit == Card.CARD_SUIT.CLUBS) { clubsSlot = arrayFoundationSlots[i]; }
+			if (foundations[i][0].cardSuit == Card.CARD_SUIT.DIAMONDS) { diamondsSlot = arrayFoundationSlots[i]; }
+			if (foundations[i][0].cardSuit == Card.CARD_SUIT.HEARTS) { heartsSlot = arrayFoundationSlots[i]; }
+			if (foundations[i][0].cardSuit == Card.CARD_SUIT.SPADES) { spadesSlot = arrayFoundationSlots[i]; }
 		}
 		i = 1;
 		if (foundations[i] != null && foundations[i].Count >= 1 && foundations[i][0] != null)
 		{
-			if (foundations[i][0].cardSuit == Card.CARD_SUIT.CLUBS) { cs = arrayFoundationSlots[i]; }
-			if (foundations[i][0].cardSuit == Card.CARD_SUIT.DIAMONDS) { ds = arrayFoundationSlots[i]; }
-			if (foundations[i][0].cardSuit == Card.CARD_SUIT.HEARTS) { hs = arrayFoundationSlots[i]; }
-			if (foundations[i][0].cardSuit == Card.CARD_SUIT.SPADES) { ss = arrayFoundationSlots[i]; }
+			if (foundations[i][0].cardSuit == Card.CARD_SUIT.CLUBS) { clubsSlot = arrayFoundationSlots[i]; }
+			if (foundations[i][0].cardSuit == Card.CARD_SUIT.DIAMONDS) { diamondsSlot = arrayFoundationSlots[i]; }
+			if (foundations[i][0].cardSuit == Card.CARD_SUIT.HEARTS) { heartsSlot = arrayFoundationSlots[i]; }
+			if (foundations[i][0].cardSuit == Card.CARD_SUIT.SPADES) { spadesSlot = arrayFoundationSlots[i]; }
 		}
 		i = 2;
 		if (foundations[i] != null && foundations[i].Count >= 1 && foundations[i][0] != null)
 		{
-			if (foundations[i][0].cardSuit == Card.CARD_SUIT.CLUBS) { cs = arrayFoundationSlots[i]; }
-			if (foundations[i][0].cardSuit == Card.CARD_SUIT.DIAMONDS) { ds = arrayFoundationSlots[i]; }
-			if (foundations[i][0].cardSuit == Card.CARD_SUIT.HEARTS) { hs = arrayFoundationSlots[i]; }
-			if (foundations[i][0].cardSuit == Card.CARD_SUIT.SPADES) { ss = arrayFoundationSlots[i]; }
+			if (foundations[i][0].cardSuit == Card.CARD_SUIT.CLUBS) { clubsSlot = arrayFoundationSlots[i]; }
+			if (foundations[i][0].cardSuit == Card.CARD_SUIT.DIAMONDS) { diamondsSlot = arrayFoundationSlots[i]; }
+			if (foundations[i][0].cardSuit == Card.CARD_SUIT.HEARTS) { heartsSlot = arrayFoundationSlots[i]; }
+			if (foundations[i][0].cardSuit == Card.CARD_SUIT.SPADES) { spadesSlot = arrayFoundationSlots[i]; }
 		}
 		i = 3;
 		if (foundations[i] != null && foundations[i].Count >= 1 && foundations[i][0] != null)
 		{
-			if (foundations[i][0].cardSuit == Card.CARD_SUIT.CLUBS) { cs = arrayFoundationSlots[i]; }
-			if (foundations[i][0].cardSuit == Card.CARD_SUIT.DIAMONDS) { ds = arrayFoundationSlots[i]; }
-			if (foundations[i][0].cardSuit == Card.CARD_SUIT.HEARTS) { hs = arrayFoundationSlots[i]; }
-			if (foundations[i][0].cardSuit == Card.CARD_SUIT.SPADES) { ss = arrayFoundationSlots[i]; }
+			if (foundations[i][0].cardSuit == Card.CARD_SUIT.CLUBS) { clubsSlot = arrayFoundationSlots[i]; }
+			if (foundations[i][0].cardSuit == Card.CARD_SUIT.DIAMONDS) { diamondsSlot = arrayFoundationSlots[i]; }
+			if (foundations[i][0].cardSuit == Card.CARD_SUIT.HEARTS) { heartsSlot = arrayFoundationSlots[i]; }
+			if (foundations[i][0].cardSuit == Card.CARD_SUIT.SPADES) { spadesSlot = arrayFoundationSlots[i]; }
 		}
 		
 		
@@ -449,34 +449,34 @@ public class Board : NorvitiaMonoBehaviour
 		i = 0;
 		if (foundations[i] != null && foundations[i].Count == 0)
 		{
-			if (cs == null) { cs = arrayFoundationSlots[i]; }
-			else if (ds == null) { ds = arrayFoundationSlots[i]; }
-			else if (hs == null) { hs = arrayFoundationSlots[i]; }
-			else if (ss == null) { ss = arrayFoundationSlots[i]; }
+			if (clubsSlot == null) { clubsSlot = arrayFoundationSlots[i]; }
+			else if (diamondsSlot == null) { diamondsSlot = arrayFoundationSlots[i]; }
+			else if (heartsSlot == null) { heartsSlot = arrayFoundationSlots[i]; }
+			else if (spadesSlot == null) { spadesSlot = arrayFoundationSlots[i]; }
 		}
 		i = 1;
 		if (foundations[i] != null && foundations[i].Count == 0)
 		{
-			if (cs == null) { cs = arrayFoundationSlots[i]; }
-			else if (ds == null) { ds = arrayFoundationSlots[i]; }
-			else if (hs == null) { hs = arrayFoundationSlots[i]; }
-			else if (ss == null) { ss = arrayFoundationSlots[i]; }
+			if (clubsSlot == null) { clubsSlot = arrayFoundationSlots[i]; }
+			else if (diamondsSlot == null) { diamondsSlot = arrayFoundationSlots[i]; }
+			else if (heartsSlot == null) { heartsSlot = arrayFoundationSlots[i]; }
+			else if (spadesSlot == null) { spadesSlot = arrayFoundationSlots[i]; }
 		}
 		i = 2;
 		if (foundations[i] != null && foundations[i].Count == 0)
 		{
-			if (cs == null) { cs = arrayFoundationSlots[i]; }
-			else if (ds == null) { ds = arrayFoundationSlots[i]; }
-			else if (hs == null) { hs = arrayFoundationSlots[i]; }
-			else if (ss == null) { ss = arrayFoundationSlots[i]; }
+			if (clubsSlot == null) { clubsSlot = arrayFoundationSlots[i]; }
+			else if (diamondsSlot == null) { diamondsSlot = arrayFoundationSlots[i]; }
+			else if (heartsSlot == null) { heartsSlot = arrayFoundationSlots[i]; }
+			else if (spadesSlot == null) { spadesSlot = arrayFoundationSlots[i]; }
 		}
 		i = 3;
 		if (foundations[i] != null && foundations[i].Count == 0)
 		{
-			if (cs == null) { cs = arrayFoundationSlots[i]; }
-			else if (ds == null) { ds = arrayFoundationSlots[i]; }
-			else if (hs == null) { hs = arrayFoundationSlots[i]; }
-			else if (ss == null) { ss = arrayFoundationSlots[i]; }
+			if (clubsSlot == null) { clubsSlot = arrayFoundationSlots[i]; }
+			else if (diamondsSlot == null) { diamondsSlot = arrayFoundationSlots[i]; }
+			else if (heartsSlot == null) { heartsSlot = arrayFoundationSlots[i]; }
+			else if (spadesSlot == null) { spadesSlot = arrayFoundationSlots[i]; }
 		}
 
 		
@@ -513,10 +513,10 @@ public class Board : NorvitiaMonoBehaviour
 				FoundationSlot xFoundationSlot = null;
 				switch(arrayCardsToAdd[j].cardSuit)
 				{
-				case Card.CARD_SUIT.CLUBS:		xFoundationSlot = cs;	break;
-				case Card.CARD_SUIT.DIAMONDS:	xFoundationSlot = ds;	break;
-				case Card.CARD_SUIT.HEARTS:		xFoundationSlot = hs;	break;
-				case Card.CARD_SUIT.SPADES:		xFoundationSlot = ss;	break;
+				case Card.CARD_SUIT.CLUBS:		xFoundationSlot = clubsSlot;	break;
+				case Card.CARD_SUIT.DIAMONDS:	xFoundationSlot = diamondsSlot;	break;
+				case Card.CARD_SUIT.HEARTS:		xFoundationSlot = heartsSlot;	break;
+				case Card.CARD_SUIT.SPADES:		xFoundationSlot = spadesSlot;	break;
 				}
 				if (xFoundationSlot != null)
 				{
@@ -778,7 +778,7 @@ public class Board : NorvitiaMonoBehaviour
 				if (card != null)
 				{
 					float fSize = card.GetAllChildrenSize();
-					bool change = arrayTableauSlots[i].smallCardOffset;
+					bool oldSmallOffset = arrayTableauSlots[i].smallCardOffset;
 					bool newStatus = fSize >= COLUMN_SMALL_SIZE;
 					
 					// Only allow this for landscape orientations...
@@ -788,7 +788,7 @@ public class Board : NorvitiaMonoBehaviour
 					}
 					
 					arrayTableauSlots[i].smallCardOffset = newStatus;
-					if (change != newStatus)
+					if (oldSmallOffset != newStatus)
 					{
 						card.PositionChildCards(true);
 					}
@@ -831,8 +831,8 @@ public class Board : NorvitiaMonoBehaviour
 			if(!string.IsNullOrEmpty(winnableFileTextAsset.text))
 			{
 				xArrayWinnableFile = winnableFileTextAsset.text.Split(new string[]{ "\r\n" }, StringSplitOptions.None);				
-				int winnableDealId = xArrayWinnableFile.GetUpperBound(0) + 1; // Number of deals
-				int winnableDeal = (int)(SimpleRNG.GetUniform() * winnableDealId);
+				int numWinnableDeals = xArrayWinnableFile.GetUpperBound(0) + 1; // Number of deals
+				int winnableDeal = (int)(SimpleRNG.GetUniform() * numWinnableDeals);
 				if (winnableDeal >= 0 && winnableDeal <= xArrayWinnableFile.GetUpperBound(0))
 				{
 					xWinnableDeal = xArrayWinnableFile[winnableDeal];
@@ -890,9 +890,9 @@ public class Board : NorvitiaMonoBehaviour
 
 	private int GetDailyItem(DateTime date)
 	{
-		const int SINCE_DATE_DIVIDEND = 1; // Add 1 so that default will start at 1
-		TimeSpan customDateTime = (date - new DateTime(2016, 1, 1));
-		return ((int)customDateTime.TotalDays + SINCE_DATE_DIVIDEND) % DAILY_NUM; // From 0 to DAILY_NUM - 1
+		const int SINCE_DATE_OFFSET = 1; // Add 1 so that default will start at 1
+		TimeSpan timeSinceStartDate = (date - new DateTime(2016, 1, 1));
+		return ((int)timeSinceStartDate.TotalDays + SINCE_DATE_OFFSET) % DAILY_NUM; // From 0 to DAILY_NUM - 1
 	}
 	
 	public void Load(NorvitiaSave.SaveType saveType)

@@ -175,7 +175,7 @@ public class HintSystem {
 					}
 				}
 			} else {
-				bool foundWorked = false;
+				bool reachedFirstCard = false;
 				int index = Globals.admin.board.stock.index;
 				while (index >= 0) {
 					if (index >= 0 && index < Globals.admin.board.stock.listCards.Count) {
@@ -183,17 +183,17 @@ public class HintSystem {
 							return true;
 						}
 					}
-					if (foundWorked) {
+					if (reachedFirstCard) {
 						break;
 					}
 					index -= 3;
 					if (index < 0) {
 						index = 0;
-						foundWorked = true;
+						reachedFirstCard = true;
 					}
 				}
 
-				foundWorked = false;
+				reachedFirstCard = false;
 				index = Mathf.Max(Globals.admin.board.stock.listCards.Count - 3, 0);
 				while (index >= 0) {
 					if (index >= 0 && index < Globals.admin.board.stock.listCards.Count) {
@@ -201,13 +201,13 @@ public class HintSystem {
 							return true;
 						}
 					}
-					if (foundWorked) {
+					if (reachedFirstCard) {
 						break;
 					}
 					index -= 3;
 					if (index < 0) {
 						index = 0;
-						foundWorked = true;
+						reachedFirstCard = true;
 					}
 				}
 			}
@@ -366,20 +366,20 @@ public class HintSystem {
 
 	//-----------------------------------------------------------------------------------------------------
 	private void FadeInBlack() {
-		float zStock = 0.0f;
+		float zBlackBackground = 0.0f;
 
 		if (tweenFadeOutBlack != null) {
 			tweenFadeOutBlack.Complete();
 			tweenFadeOutBlack = null;
 		}
 		if (currentShowingHint != null && currentShowingHint.hintType == HINT_TYPE.CARD && currentShowingHint.cardSource != null) {
-			zStock = currentShowingHint.cardSource.spriteCard.transK.position.z + 0.000001f;
+			zBlackBackground = currentShowingHint.cardSource.spriteCard.transK.position.z + 0.000001f;
 		} else if (currentShowingHint != null && currentShowingHint.hintType == HINT_TYPE.STOCK) {
 			Globals.admin.board.stock.spriteGlow.color = Globals.COLOR_INVISIBLE;
 			Globals.admin.board.stock.spriteGlow.gameObject.SetActive(true);
 			Globals.admin.board.stock.spriteGlow.DOColor(Color.white, HintSystem.TIME_BLACK_FADE);
 		}
-		Globals.admin.board.SpriteHintBlackBackground.transK.SetGlobalZ(zStock);
+		Globals.admin.board.SpriteHintBlackBackground.transK.SetGlobalZ(zBlackBackground);
 
 		if (!fadedToBlack) {
 			fadedToBlack = true;

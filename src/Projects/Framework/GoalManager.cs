@@ -279,8 +279,8 @@ public class GoalManager
 			}
 			if (Globals.options.notifications)
 			{
-				string ht = Globals.textManager.GetText("notification daily", string.Empty);
-				Prime31.AndroidNotificationConfiguration config = new Prime31.AndroidNotificationConfiguration((long) nextNotificationTime.TotalSeconds, Globals.GAMENAME, ht, ht);
+				string notificationText = Globals.textManager.GetText("notification daily", string.Empty);
+				Prime31.AndroidNotificationConfiguration config = new Prime31.AndroidNotificationConfiguration((long) nextNotificationTime.TotalSeconds, Globals.GAMENAME, notificationText, notificationText);
 				config.extraData = "notification daily";
 				config.sound = false;
 				config.vibrate = false;

@@ -58,10 +58,10 @@ public class FinishedBehaviour : UnityEngine.MonoBehaviour
         StarCompleted1.color = new UnityEngine.Color(1f, 1f, 1f, 0f);
         Invoke("ProcessStar", 1.0f);
 
-        int vegasScorePostGame = Globals.admin.board.numScore;
+        int scorePostGame = Globals.admin.board.numScore;
         if ((Globals.admin.board.currentScoring == Globals.SCORING_VEGAS) && Globals.options.vegasCumulative)
         {
-            vegasScorePostGame = vegasScorePostGame + Globals.options.vegasScore;
+            scorePostGame = scorePostGame + Globals.options.vegasScore;
         }
 
         TextResultTime.text = string.Format("{0:00}:{1:00}", (int)Globals.admin.board.boardTime / 60, (int)Globals.admin.board.boardTime % 60);
@@ -70,7 +70,7 @@ public class FinishedBehaviour : UnityEngine.MonoBehaviour
         TextResultMoves.text = Globals.admin.board.numMoves.ToString();
         TextResultMoves.maxChars = TextResultMoves.text.Length;
         TextResultMoves.Commit();
-        TextResultScore.text = (Globals.admin.board.currentScoring == Globals.SCORING_VEGAS) ? Globals.admin.board.GetDollarString(vegasScorePostGame) : vegasScorePostGame.ToString();
+        TextResultScore.text = (Globals.admin.board.currentScoring == Globals.SCORING_VEGAS) ? Globals.admin.board.GetDollarString(scorePostGame) : scorePostGame.ToString();
         TextResultScore.maxChars = TextResultScore.text.Length;
         TextResultScore.Commit();
 
@@ -139,7 +139,7 @@ public class FinishedBehaviour : UnityEngine.MonoBehaviour
         {
             StarBestScore.gameObject.SetActive(false);
         }
-        else if (vegasScorePostGame > highestScore)
+        else if (scorePostGame > highestScore)
         {
             StarBestScore.gameObject.SetActive(true);
             StarBestScore.transK.localScale = UnityEngine.Vector3.one;

@@ -19,28 +19,28 @@ public class FoundationSlot : NorvitiaMonoBehaviour, IDropHandler
         
         if (eventData.pointerDrag != null)
         {
-            Card d = eventData.pointerDrag.GetComponent<Card>();
-            if (d != null)
+            Card droppedCard = eventData.pointerDrag.GetComponent<Card>();
+            if (droppedCard != null)
             {
-                if (d.IsCardInStockList() && (!d.IsCardCurrentStockCard()))
+                if (droppedCard.IsCardInStockList() && (!droppedCard.IsCardCurrentStockCard()))
                 {
                     return;
                 }
 
                 if (Globals.admin.board.foundations[index].Count == 0)
                 {
-                    if (d.cardNumber == 1)
+                    if (droppedCard.cardNumber == 1)
                     {
-                        d.DoMoveToFoundation(index);
+                        droppedCard.DoMoveToFoundation(index);
                     }
                     else
                     {
-                        d.FlyCard(d.currentPosition, null, false, false, false);
+                        droppedCard.FlyCard(droppedCard.currentPosition, null, false, false, false);
                     }
                 }
                 else
                 {
-                    d.FlyCard(d.currentPosition, null, false, false, false);
+                    droppedCard.FlyCard(droppedCard.currentPosition, null, false, false, false);
                 }
             }
         }

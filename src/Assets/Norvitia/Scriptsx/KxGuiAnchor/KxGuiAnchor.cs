@@ -227,14 +227,14 @@ public class KxGuiAnchor : MonoBehaviour
 
             if (ActiveOrientation.textmeshUseWordwrap)
             {
-                float wordwrapWith = tk2dCamera.ScreenExtents.width - ActiveOrientation.textmeshWordwrapSubtract;
+                float wordwrapWidth = tk2dCamera.ScreenExtents.width - ActiveOrientation.textmeshWordwrapSubtract;
 
-                if (wordwrapWith > ActiveOrientation.textmeshMaxWordwrap)
+                if (wordwrapWidth > ActiveOrientation.textmeshMaxWordwrap)
                 {
-                    wordwrapWith = ActiveOrientation.textmeshMaxWordwrap;
+                    wordwrapWidth = ActiveOrientation.textmeshMaxWordwrap;
                 }
 
-                ActiveOrientation.textmesh.wordWrapWidth = (int)wordwrapWith;
+                ActiveOrientation.textmesh.wordWrapWidth = (int)wordwrapWidth;
                 ActiveOrientation.textmesh.Commit();
             }
 

@@ -8,19 +8,19 @@ public class AssetBundleManager
     // Get Asset Bundle by key.
     public static WWW GetAssetBundle(string key, bool isOnline, bool checkCache, bool isLocalFile)
     {
-        string correctkey = key.ToLower();
+        string lowerKey = key.ToLower();
 
-        if (IsAlreadyLoaded(correctkey)) { return AssetBundleWwws[correctkey]; }
+        if (IsAlreadyLoaded(lowerKey)) { return AssetBundleWwws[lowerKey]; }
 
         string path = isLocalFile ? GetLocalPathPrefix() + DownloadManager.GetCachedPath(key) : GetPath(isOnline) + key;
 
         GameObject objWWWLoad = new GameObject();
-        objWWWLoad.name = "Loading - " + correctkey;
+        objWWWLoad.name = "Loading - " + lowerKey;
 
         LoadAssetBundle wwwLoad = (LoadAssetBundle)objWWWLoad.AddComponent(typeof(LoadAssetBundle));
         WWW download = wwwLoad.GetWww(path, checkCache);
 
-        AssetBundleWwws.Add(correctkey, download);
+        AssetBundleWwws.Add(lowerKey, download);
 
         return download;
     }
@@ -34,34 +34,34 @@ public class AssetBundleManager
     // Unload Assets from memory
     public static void UnloadAssetBundle(string theKey)
     {
-        string theKeyC = theKey.ToLower();
+        string lowerKey = theKey.ToLower();
 
-        if (AssetBundleWwws.ContainsKey(theKeyC))
+        if (AssetBundleWwws.ContainsKey(lowerKey))
         {
-            GameObject objExists = GameObject.Find("Loading - " + theKeyC);
+            GameObject objExists = GameObject.Find("Loading - " + lowerKey);
 
             if (objExists != null)
             {
                 Object.Destroy(objExists);
             }
 
-            WWW obj = AssetBundleWwws[theKeyC];
+            WWW www = AssetBundleWwws[lowerKey];
 
-            if (obj != null)
+            if (www != null)
             {
-                if (string.IsNullOrEmpty(obj.error))
+                if (string.IsNullOrEmpty(www.error))
                 {
-                    if(obj.assetBundle != null)
+                    if(www.assetBundle != null)
                     {
-                        obj.assetBundle.Unload(false);
+                        www.assetBundle.Unload(false);
                     }
                 }
 
-                obj.Dispose();
-                obj = null;
+                www.Dispose();
+                www = null;
             }
 
-            AssetBundleWwws.Remove(theKeyC);
+            AssetBundleWwws.Remove(lowerKey);
         }
     }
 

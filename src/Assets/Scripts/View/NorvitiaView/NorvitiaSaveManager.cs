@@ -95,15 +95,14 @@ public class NorvitiaSaveManager
 		{
 			return;
 		}
-		object o = Json.decode(theString);
-		List<object> array = o as List<object> ;
-		if (array != null)
+		List<object> items = Json.decode(theString) as List<object> ;
+		if (items != null)
 		{
-			foreach (object element in array)
+			foreach (object element in items)
 			{
 				Dictionary<string, object> dictionary = element as Dictionary<string, object>;
 				string id = string.Empty;
-				object val = null;
+				object value = null;
 				foreach (KeyValuePair<string, object> entry in dictionary)
 				{
 					if (entry.Key == "ID")
@@ -112,10 +111,10 @@ public class NorvitiaSaveManager
 					}
 					if (entry.Key == "Value")
 					{
-						val = entry.Value;
+						value = entry.Value;
 					}
 				}
-				AddSavegameItem(new SavegameItem(id, val), saveType);
+				AddSavegameItem(new SavegameItem(id, value), saveType);
 			}
 		}
     }
@@ -150,22 +149,22 @@ public class NorvitiaSaveManager
 
     public SavegameItem GetSavegameItem(string key, NorvitiaSave.SaveType saveType)
 	{
-		List<SavegameItem> LIST = null;
+		List<SavegameItem> list = null;
 		switch(saveType)
 		{
 		case NorvitiaSave.SaveType.Cloud:
-			LIST = ListCloudSaveItems;
+			list = ListCloudSaveItems;
 			break;
 		case NorvitiaSave.SaveType.NorvitiaAccounts:
-			LIST = ListNorvitiaAccountsSaveItems;
+			list = ListNorvitiaAccountsSaveItems;
 			break;
 		case NorvitiaSave.SaveType.Local:
-			LIST = ListSaveItems;
+			list = ListSaveItems;
 			break;
 		}
-		for (int i = 0; i < LIST.Count; i++)
+		for (int i = 0; i < list.Count; i++)
 		{
-			SavegameItem item = LIST[i];
+			SavegameItem item = list[i];
 			if (item.ID == key)
 			{
 				return item;
@@ -176,23 +175,23 @@ public class NorvitiaSaveManager
 	
 	public void DeleteSavegameItem(string key, bool checkiCloud, bool checkNorvitiaAccounts)
 	{
-		List<SavegameItem> LIST = null;
+		List<SavegameItem> list = null;
 		if (checkiCloud)
 		{
-			LIST = ListCloudSaveItems;
+			list = ListCloudSaveItems;
 		} else if (checkNorvitiaAccounts)
 		{
-			LIST = ListNorvitiaAccountsSaveItems;
+			list = ListNorvitiaAccountsSaveItems;
 		} else
 		{
-			LIST = ListSaveItems;
+			list = ListSaveItems;
 		}
-		for (int i = 0; i < LIST.Count; i++)
+		for (int i = 0; i < list.Count; i++)
 		{
-			SavegameItem item = LIST[i];
+			SavegameItem item = list[i];
 			if (item.ID == key)
 			{
-				LIST.Remove(item);
+				list.Remove(item);
 				break;
 			}
 		}
