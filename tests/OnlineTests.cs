@@ -172,12 +172,14 @@ public class OnlineTests {
 	// Job 24: weekly reminders at start, a daily-challenge one after a daily win, none once the option is off.
 	[Fact]
 	public void Reminders() {
+		// the day a reminder falls on: outside 10 to 22 o'clock the game counts from 11 o'clock today
+		Func<AndroidNotificationConfiguration, int> day = n => (DateTime.Now.AddSeconds(n.secondsFromNow).Date - DateTime.Today).Days;
 		using (Game game = new Game()) {
-			Assert.Equal(new[] { 7, 10, 14 }, EtceteraAndroid.scheduled.Select(n => (int)Math.Round(n.secondsFromNow / 86400.0)));
+			Assert.Equal(new[] { 7, 10, 14 }, EtceteraAndroid.scheduled.Select(day));
 			Assert.All(EtceteraAndroid.scheduled, n => Assert.Equal("notification weekly", n.extraData));
 			game.Run("tap ButtonMenu", "tap ButtonPlay", "tap ButtonDaily", "tap PanelMainDaily/ButtonPlay");
 			Win(game);
-			Assert.Equal(2, Math.Round(Assert.Single(EtceteraAndroid.scheduled, n => n.extraData == "notification daily").secondsFromNow / 86400.0));
+			Assert.Equal(2, day(Assert.Single(EtceteraAndroid.scheduled, n => n.extraData == "notification daily")));
 			game.Run(InOptions("tap CheckboxNotifications", "tap ButtonOptions"));
 			Assert.Empty(EtceteraAndroid.scheduled);
 			game.Run("quit");
