@@ -38,9 +38,9 @@ public class NorvitiaAdBanner : MonoBehaviour
 
 	public void SetClicked()
 	{
-		string clickedIds = PlayerPrefs.GetString("BannerAlreadyClicked");
+		string clickedIds = PlayerPrefs.GetString(KEY_ALREADYCLICKED);
 		clickedIds = clickedIds + "|" + this.PromoId;
-		PlayerPrefs.SetString("BannerAlreadyClicked", clickedIds);
+		PlayerPrefs.SetString(KEY_ALREADYCLICKED, clickedIds);
 		this.IsReady = false;
 	}
 
@@ -63,7 +63,7 @@ public class NorvitiaAdBanner : MonoBehaviour
 		}, StringSplitOptions.None);
 		if (lines.GetUpperBound(0) >= 2)
 		{
-			string clickedIds = PlayerPrefs.GetString("BannerAlreadyClicked");
+			string clickedIds = PlayerPrefs.GetString(KEY_ALREADYCLICKED);
 			this.PromoId = lines[0].ToLower();
 			if (!clickedIds.Contains(this.PromoId))
 			{

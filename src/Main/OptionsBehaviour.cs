@@ -181,7 +181,7 @@ public class OptionsBehaviour : NorvitiaPanel {
 		// Update the element visibilities in the game
 		Globals.admin.textTime.gameObject.SetActive(Globals.options.showTimeMoves);
 		Globals.admin.textMoves.gameObject.SetActive(Globals.options.showTimeMoves);
-		Globals.admin.textScore.gameObject.SetActive(Globals.options.scoring != 0);
+		Globals.admin.textScore.gameObject.SetActive(Globals.options.scoring != Globals.SCORING_NONE);
 
 		Globals.admin.gameMenuBehaviour.CheckActiveButton(Globals.admin.gameMenuBehaviour.SpriteButtonOptions, this);
 
@@ -352,9 +352,9 @@ public class OptionsBehaviour : NorvitiaPanel {
 
 	public void ChangeScoring() {
 		switch (Globals.options.scoring) {
-			case 0: Globals.options.scoring = 1; break;
-			case 1: Globals.options.scoring = 2; break;
-			case 2: Globals.options.scoring = 0; break;
+			case Globals.SCORING_NONE: Globals.options.scoring = Globals.SCORING_STANDARD; break;
+			case Globals.SCORING_STANDARD: Globals.options.scoring = Globals.SCORING_VEGAS; break;
+			case Globals.SCORING_VEGAS: Globals.options.scoring = Globals.SCORING_NONE; break;
 		}
 
 		SetScoringText();
@@ -363,9 +363,9 @@ public class OptionsBehaviour : NorvitiaPanel {
 	public void SetScoringText() {
 		string scoringText = string.Empty;
 		switch (Globals.options.scoring) {
-			case 0: scoringText = Globals.textManager.GetText("OPTION SCORING NONE"); break;
-			case 1: scoringText = Globals.textManager.GetText("OPTION SCORING STANDARD"); break;
-			case 2: scoringText = Globals.textManager.GetText("OPTION SCORING VEGAS"); break;
+			case Globals.SCORING_NONE: scoringText = Globals.textManager.GetText("OPTION SCORING NONE"); break;
+			case Globals.SCORING_STANDARD: scoringText = Globals.textManager.GetText("OPTION SCORING STANDARD"); break;
+			case Globals.SCORING_VEGAS: scoringText = Globals.textManager.GetText("OPTION SCORING VEGAS"); break;
 		}
 
 		LabelButtonScoring.text = scoringText;

@@ -35,7 +35,7 @@ public static class Base36 {
             string text = string.Empty;
             long quotient;
             do {
-                text = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ"[(int)(value % 36L)] + text;
+                text = Digits[(int)(value % 36L)] + text;
                 quotient = value / 36;
                 value = quotient;
             } while (quotient != 0L);

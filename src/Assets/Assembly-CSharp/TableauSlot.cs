@@ -32,14 +32,14 @@ public class TableauSlot : NorvitiaMonoBehaviour, IDropHandler, IPointerClickHan
                     if (card != null && card != droppedCard) {
                         ExecuteEvents.Execute<IDropHandler>(card.gameObject, eventData, ExecuteEvents.dropHandler);
                     } else {
-                        droppedCard.FlyCard(droppedCard.currentPosition, null, false, false, false, 0.35f, 0f, false);
+                        droppedCard.FlyCard(droppedCard.currentPosition, null, false, false, false, Card.TIME_FLY, 0f, false);
                     }
                     return;
                 }
                 
-                if (droppedCard.cardNumber != 13)
+                if (droppedCard.cardNumber != Card.CARD_NUMBER_KING)
                 {
-                    droppedCard.FlyCard(droppedCard.currentPosition, null, false, false, false, 0.35f, 0f, false);
+                    droppedCard.FlyCard(droppedCard.currentPosition, null, false, false, false, Card.TIME_FLY, 0f, false);
                     return;
                 }
 

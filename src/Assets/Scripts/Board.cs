@@ -142,7 +142,7 @@ public class Board : NorvitiaMonoBehaviour
 				Globals.goalManager.NumDeal1GamesPlayed++;
 			}
 			
-			if (Globals.admin.board.currentScoring == 2 && Globals.options.vegasCumulative)
+			if (Globals.admin.board.currentScoring == Globals.SCORING_VEGAS && Globals.options.vegasCumulative)
 			{
 				Globals.options.vegasScore += numScore;
 			}
@@ -169,7 +169,7 @@ public class Board : NorvitiaMonoBehaviour
 		draggingCard = null;
 		currentScoring = Globals.options.scoring;
 		numMoves = 0;
-		numScore = (currentScoring == 2) ? -52 : 0;
+		numScore = (currentScoring == Globals.SCORING_VEGAS) ? -52 : 0;
 		numStockPasses = 0;
 		winnableId = string.Empty;
 		dailyDate = -1;
@@ -1240,7 +1240,7 @@ public class Board : NorvitiaMonoBehaviour
 	{
 		numScore += score;
 		SetScoreText();
-		if (Globals.admin.board.currentScoring == 2)
+		if (Globals.admin.board.currentScoring == Globals.SCORING_VEGAS)
 		{
 			int vegasScore = numScore;
 			if (Globals.options.vegasCumulative)
@@ -1281,11 +1281,11 @@ public class Board : NorvitiaMonoBehaviour
 	{
 		int vegasScore = numScore;
 		string xScoreText = numScore.ToString();
-		if (currentScoring == 2 && Globals.options.vegasCumulative)
+		if (currentScoring == Globals.SCORING_VEGAS && Globals.options.vegasCumulative)
 		{
 			vegasScore += Globals.options.vegasScore;
 		}
-		if (currentScoring == 2)
+		if (currentScoring == Globals.SCORING_VEGAS)
 		{
 			xScoreText = GetDollarString(vegasScore);
 		}

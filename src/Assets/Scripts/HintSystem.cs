@@ -64,14 +64,14 @@ public class HintSystem {
 		listHints.Clear();
 		GenerateHintTargetList();
 		bool hasStockCardMoves = CheckHasStockCardMoves();
-		for(int i=0; i<7; i++) {
+		for(int i=0; i<Board.NUM_TABLEAU_SLOTS; i++) {
 			GenerateHintListCheckTableau(i, hasStockCardMoves);
 		}
 		for(int i=0; i<=Globals.admin.board.foundations.GetUpperBound(0); i++) {
 			List<Card> l = Globals.admin.board.foundations[i];
 			if (l != null && l.Count > 0) {
 				Card c = l[l.Count - 1];
-				if (c != null && c.opened && c.cardNumber != 1) {
+				if (c != null && c.opened && c.cardNumber != Card.CARD_NUMBER_ACE) {
 					CheckCardHint(c, true, hasStockCardMoves, false, -1);
 				}
 			}
@@ -133,7 +133,7 @@ public class HintSystem {
 		}
 
 		// Add the 7 tableau targets
-		for(int i=0; i<7; i++) {
+		for(int i=0; i<Board.NUM_TABLEAU_SLOTS; i++) {
 			Card c = Globals.admin.board.arrayTableauCards[i];
 			if (c != null) {
 				// Get the card fanning down
@@ -229,7 +229,7 @@ public class HintSystem {
 			for(int i=0; i<listHintTargets.Count; i++) {
 				HintTarget ht = listHintTargets[i];
 				if (ht != null) {
-					if (!isFoundationCard && ht.hintTargetType == HINT_TARGET_TYPE.FOUNDATION && ht.cardTarget == null && ht.indexTarget != -1 && c.cardNumber == 1) {
+					if (!isFoundationCard && ht.hintTargetType == HINT_TARGET_TYPE.FOUNDATION && ht.cardTarget == null && ht.indexTarget != -1 && c.cardNumber == Card.CARD_NUMBER_ACE) {
 						if (!onlyCheck) {
 							AddHint(HINT_TYPE.CARD, HINT_TARGET_TYPE.FOUNDATION, c, null, ht.indexTarget, 30 + tweakScore, true);
 						}
@@ -253,7 +253,7 @@ public class HintSystem {
 						}
 						hasMove = true;
 					}
-					if (!isFoundationCard && ht.hintTargetType == HINT_TARGET_TYPE.TABLEAU && ht.cardTarget == null && ht.indexTarget != -1 && !c.IsCardTopTableauSlot() && c.cardNumber == 13) {
+					if (!isFoundationCard && ht.hintTargetType == HINT_TARGET_TYPE.TABLEAU && ht.cardTarget == null && ht.indexTarget != -1 && !c.IsCardTopTableauSlot() && c.cardNumber == Card.CARD_NUMBER_KING) {
 						if (!onlyCheck) {
 							AddHint(HINT_TYPE.CARD, HINT_TARGET_TYPE.TABLEAU, c, null, ht.indexTarget, 10 + tweakScore, true);
 						}

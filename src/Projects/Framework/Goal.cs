@@ -42,7 +42,7 @@ public class Goal
 				TempReported = true;
 			}
 		}
-		else if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "SceneMain" && Globals.admin != null)
+		else if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == Globals.SCENE_MAIN && Globals.admin != null)
 		{
 			Globals.admin.popupMessageBehaviour.Show(Globals.textManager.GetText("goal completed", string.Empty) + " " + GetDescription(), "star-list-on", false, this);
 			KxGameSocial.Instance.ReportAchievement(this, 100);

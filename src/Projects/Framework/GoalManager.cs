@@ -224,16 +224,16 @@ public class GoalManager
 			BestMoves = totalMoves;
 		}
 
-		if (Globals.admin.board.currentScoring == 1 && BestStandardScore < totalScore)
+		if (Globals.admin.board.currentScoring == Globals.SCORING_STANDARD && BestStandardScore < totalScore)
 		{
 			BestStandardScore = totalScore;
 		}
-		if (Globals.admin.board.currentScoring == 2 && BestVegasScore < totalScore)
+		if (Globals.admin.board.currentScoring == Globals.SCORING_VEGAS && BestVegasScore < totalScore)
 		{
 			BestVegasScore = totalScore;
 		}
 
-		if (Globals.admin.board.currentScoring == 2 && Globals.options.vegasCumulative)
+		if (Globals.admin.board.currentScoring == Globals.SCORING_VEGAS && Globals.options.vegasCumulative)
 		{
 			Globals.options.vegasScore = Globals.options.vegasScore + totalScore;
 		}

@@ -157,7 +157,7 @@ IDropHandler
 		
 		Vector3 moveVector = new Vector3(eventData.delta.x*this.dragMoveScale,eventData.delta.y*this.dragMoveScale,0.0f);
 		this.trans.localPosition += moveVector;
-		this.trans.SetZ(-1.0f+Globals.admin.board.cardZ - 0.000002f);
+		this.trans.SetZ(Board.Z_START+Globals.admin.board.cardZ - Board.ADJUST_Z);
 		
 		if (this.listDraggingChildren != null)
 		{
@@ -167,7 +167,7 @@ IDropHandler
 				if (childCard != null)
 				{
 					childCard.trans.localPosition += moveVector;
-					childCard.trans.SetZ(-1.0f+Globals.admin.board.cardZ - 0.000002f - ((i+1)*0.000002f));
+					childCard.trans.SetZ(Board.Z_START+Globals.admin.board.cardZ - Board.ADJUST_Z - ((i+1)*Board.ADJUST_Z));
 				}
 			}
 		}
@@ -306,11 +306,11 @@ IDropHandler
 	public void DoMoveToTableauTop(int listIndex)
 	{
 		//Don't add points for tableau until parent card has been flipped (if it exists), if it doesn't then allow scoring
-		bool waitFlip = (Globals.admin.board.currentScoring != 2 && this.cardParent != null && !this.cardParent.opened);
+		bool waitFlip = (Globals.admin.board.currentScoring != Globals.SCORING_VEGAS && this.cardParent != null && !this.cardParent.opened);
 		int scoreChange = 0;
 		if (this.IsCardInStockList()) 
 		{ 
-			scoreChange = (Globals.admin.board.currentScoring == 2) ? 0 : 5;
+			scoreChange = (Globals.admin.board.currentScoring == Globals.SCORING_VEGAS) ? 0 : 5;
 			Globals.admin.board.IncreaseScore(scoreChange); 
 		}
 		Globals.admin.board.undoSystem.AddCardUndo(this, scoreChange + (waitFlip ? 5 : 0));
@@ -322,8 +322,8 @@ IDropHandler
 	public void DoMoveToFoundation(int listIndex)
 	{
 		//Don't add points for foundation until parent card has been flipped (if it exists), if it doesn't then allow scoring
-		bool waitFlip = (Globals.admin.board.currentScoring != 2 && this.cardParent != null && !this.cardParent.opened);
-		int scoreChange = (Globals.admin.board.currentScoring == 2) ? 5 : 10;
+		bool waitFlip = (Globals.admin.board.currentScoring != Globals.SCORING_VEGAS && this.cardParent != null && !this.cardParent.opened);
+		int scoreChange = (Globals.admin.board.currentScoring == Globals.SCORING_VEGAS) ? 5 : 10;
 		if (IsCardInAnyFoundationList()) { scoreChange = 0; }
 		
 		Globals.admin.board.IncreaseScore(scoreChange);
@@ -336,16 +336,16 @@ IDropHandler
 	public void DoMoveToCard(Card dropCard)
 	{
 		//Don't add points for card until parent card has been flipped (if it exists), if it doesn't then allow scoring
-		bool waitFlip = (Globals.admin.board.currentScoring != 2 && dropCard.cardParent != null && !dropCard.cardParent.opened);
+		bool waitFlip = (Globals.admin.board.currentScoring != Globals.SCORING_VEGAS && dropCard.cardParent != null && !dropCard.cardParent.opened);
 		int scoreChange = 0;
 		if (dropCard.IsCardInStockList()) 
 		{ 
-			scoreChange = (Globals.admin.board.currentScoring == 2) ? 0 : 5;
+			scoreChange = (Globals.admin.board.currentScoring == Globals.SCORING_VEGAS) ? 0 : 5;
 			Globals.admin.board.IncreaseScore(scoreChange); 
 		}
 		if (dropCard.IsCardInAnyFoundationList()) 
 		{ 
-			scoreChange = (Globals.admin.board.currentScoring == 2) ? -5 : -15; 
+			scoreChange = (Globals.admin.board.currentScoring == Globals.SCORING_VEGAS) ? -5 : -15; 
 			Globals.admin.board.IncreaseScore(scoreChange); 
 		}
 		
@@ -747,7 +747,7 @@ IDropHandler
 			//Score Change (Parent Card)
 			Globals.admin.PlaySoundClip(Globals.admin.soundCore.SoundFlip, false);
 			this.cardParent.StartOpenAnimation();
-			int scoreChange = (Globals.admin.board.currentScoring == 2) ? 0 : 5;
+			int scoreChange = (Globals.admin.board.currentScoring == Globals.SCORING_VEGAS) ? 0 : 5;
 			Globals.admin.board.IncreaseScore(scoreChange);
 		}
 	}
@@ -799,8 +799,8 @@ IDropHandler
 	
 	public void SetNextZ()
 	{
-		Globals.admin.board.cardZ -= 0.000002f;
-		this.trans.SetZ(-1.0f+Globals.admin.board.cardZ);
+		Globals.admin.board.cardZ -= Board.ADJUST_Z;
+		this.trans.SetZ(Board.Z_START+Globals.admin.board.cardZ);
 	}
 	
 	public void PositionChildCards(bool adjustZ)
@@ -816,7 +816,7 @@ IDropHandler
 				Card childCard = listChildren[i];
 				if (childCard != null)
 				{
-					float childOffsetY = (childCard.opened && childCard.cardParent != null && !childCard.cardParent.opened) ? 19.0f : Globals.admin.board.GetCardOffsetY(childCard); 
+					float childOffsetY = (childCard.opened && childCard.cardParent != null && !childCard.cardParent.opened) ? Board.CARD_OFFSET_CLOSED_Y : Globals.admin.board.GetCardOffsetY(childCard); 
 					offsetY += childOffsetY;
 					childCard.trans.localPosition = new Vector3(this.trans.localPosition.x, this.trans.localPosition.y-offsetY, 0.0f);
 					childCard.currentPosition = childCard.trans.localPosition;
@@ -850,7 +850,7 @@ IDropHandler
 		{
 			if (listChildren[i] != null) 
 			{ 
-				currentHeight += (!listChildren[i].opened) ? 19.0f : 36.0f; 
+				currentHeight += (!listChildren[i].opened) ? Board.CARD_OFFSET_CLOSED_Y : Board.CARD_OFFSET_Y; 
 			}
 		}
 		

@@ -36,7 +36,7 @@ public class FinishedBehaviour : UnityEngine.MonoBehaviour
 
     public void Show()
     {
-        isDailyDeal = Globals.admin.board.winnableId.Trim().StartsWith("x-");
+        isDailyDeal = Globals.admin.board.winnableId.Trim().StartsWith(Board.DAILY_ID);
         SpriteButtonNext.color = isDailyDeal ? new UnityEngine.Color(1f, 1f, 1f, 0.15f) : UnityEngine.Color.white;
         if (isDailyDeal && (Globals.admin.board.dailyDate != -1))
         {
@@ -55,7 +55,7 @@ public class FinishedBehaviour : UnityEngine.MonoBehaviour
 
         ListStars.Clear();
         ListStars.Add(StarCompleted1);
-        StarCompleted1.color = new UnityEngine.Color(1f, 1f, 1f, 0f);
+        StarCompleted1.color = Globals.COLOR_INVISIBLE;
         Invoke("ProcessStar", 1.0f);
 
         int scorePostGame = Globals.admin.board.numScore;
@@ -74,10 +74,10 @@ public class FinishedBehaviour : UnityEngine.MonoBehaviour
         TextResultScore.maxChars = TextResultScore.text.Length;
         TextResultScore.Commit();
 
-        TextBestTime.text = (Globals.goalManager.BestTime == 10000) ? "--:--" : string.Format("{0:00}:{1:00}", Globals.goalManager.BestTime / 60, Globals.goalManager.BestTime % 60);
+        TextBestTime.text = (Globals.goalManager.BestTime == GoalManager.LOWEST_DEFAULT) ? "--:--" : string.Format("{0:00}:{1:00}", Globals.goalManager.BestTime / 60, Globals.goalManager.BestTime % 60);
         TextBestTime.maxChars = TextBestTime.text.Length;
         TextBestTime.Commit();
-        TextBestMoves.text = (Globals.goalManager.BestMoves == 10000) ? "-" : Globals.goalManager.BestMoves.ToString();
+        TextBestMoves.text = (Globals.goalManager.BestMoves == GoalManager.LOWEST_DEFAULT) ? "-" : Globals.goalManager.BestMoves.ToString();
         TextBestMoves.maxChars = TextBestMoves.text.Length;
         TextBestMoves.Commit();
         int highestScore = (Globals.admin.board.currentScoring == Globals.SCORING_VEGAS) ? Globals.goalManager.BestVegasScore : Globals.goalManager.BestStandardScore;
@@ -103,7 +103,7 @@ public class FinishedBehaviour : UnityEngine.MonoBehaviour
 
         ResetTweens();
 
-        if ((Globals.goalManager.BestTime == 10000) || ((int)Globals.admin.board.boardTime < Globals.goalManager.BestTime))
+        if ((Globals.goalManager.BestTime == GoalManager.LOWEST_DEFAULT) || ((int)Globals.admin.board.boardTime < Globals.goalManager.BestTime))
         {
             StarBestTime.gameObject.SetActive(true);
             StarBestTime.transK.localScale = UnityEngine.Vector3.one;
@@ -119,7 +119,7 @@ public class FinishedBehaviour : UnityEngine.MonoBehaviour
             StarBestTime.gameObject.SetActive(false);
         }
 
-        if ((Globals.goalManager.BestMoves == 10000) || (Globals.admin.board.numMoves < Globals.goalManager.BestMoves))
+        if ((Globals.goalManager.BestMoves == GoalManager.LOWEST_DEFAULT) || (Globals.admin.board.numMoves < Globals.goalManager.BestMoves))
         {
             StarBestMoves.gameObject.SetActive(true);
             StarBestMoves.transK.localScale = UnityEngine.Vector3.one;
@@ -179,7 +179,7 @@ public class FinishedBehaviour : UnityEngine.MonoBehaviour
     {
         if (ListStars.Count > 0)
         {
-            ListStars[0].color = new UnityEngine.Color(1f, 1f, 1f, 0f);
+            ListStars[0].color = Globals.COLOR_INVISIBLE;
             ListStars[0].scale = new UnityEngine.Vector3(2f, 2f, 2f);
             ListStars[0].gameObject.SetActive(true);
             ListStars[0].DOScale(UnityEngine.Vector3.one, 0.5f).SetEase(Ease.InExpo).OnComplete(TweenComplete);

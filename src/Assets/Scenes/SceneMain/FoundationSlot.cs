@@ -29,7 +29,7 @@ public class FoundationSlot : NorvitiaMonoBehaviour, IDropHandler
 
                 if (Globals.admin.board.foundations[index].Count == 0)
                 {
-                    if (droppedCard.cardNumber == 1)
+                    if (droppedCard.cardNumber == Card.CARD_NUMBER_ACE)
                     {
                         droppedCard.DoMoveToFoundation(index);
                     }

@@ -22,7 +22,7 @@ public class Admin : MonoBehaviour
 	public static Vector3 POSITION_BOTTOM_SMALL_PANEL_HIDE = new Vector3(0,0,0);
 	public static Vector3 POSITION_TOP_SMALL_PANEL_HIDE = new Vector3(0,0,0);
 
-	public static Vector3 POSITION_COMPLETELY_HIDDEN = new Vector3(0,5000,0);
+	public static Vector3 POSITION_COMPLETELY_HIDDEN = new Vector3(0,NorvitiaPanel.HIDDEN_Y,0);
 	
 	public const int DRAG_THRESHOLD_MIN = 15;
 	public const int DRAG_THRESHOLD_MAX = 50;
@@ -196,14 +196,14 @@ public class Admin : MonoBehaviour
 		ProcessNotifications();
 		Destroy(transformPanelFps.gameObject);
 
-		if (Globals.HasUpdateMessage() && !String.IsNullOrEmpty("d") && Globals.options.firstLaunch == false && (Globals.options.shownUpdateMessage != "d"))
+		if (Globals.HasUpdateMessage() && !String.IsNullOrEmpty(Globals.UPDATE_VERSION) && Globals.options.firstLaunch == false && (Globals.options.shownUpdateMessage != Globals.UPDATE_VERSION))
 		{
-			Globals.options.shownUpdateMessage = "d";
+			Globals.options.shownUpdateMessage = Globals.UPDATE_VERSION;
 			showUpdateMessage = true;
 		}
 		else
 		{
-			Globals.options.shownUpdateMessage = "d";
+			Globals.options.shownUpdateMessage = Globals.UPDATE_VERSION;
 		}
 
 		if (Globals.options.firstLaunch)
@@ -444,11 +444,11 @@ public class Admin : MonoBehaviour
 	
     public void SetupOptions()
     {
-		tk2dUIAudioManager.Instance.audioSrc.volume = 0.15f;
+		tk2dUIAudioManager.Instance.audioSrc.volume = Options.DEFAULT_SOUND_VOLUME;
 
         textTime.gameObject.SetActive(Globals.options.showTimeMoves);
         textMoves.gameObject.SetActive(Globals.options.showTimeMoves);
-		textScore.gameObject.SetActive(Globals.options.scoring != 0);
+		textScore.gameObject.SetActive(Globals.options.scoring != Globals.SCORING_NONE);
 		board.SetTimeText();
 		board.SetMovesText();
 		board.SetScoreText();
@@ -461,7 +461,7 @@ public class Admin : MonoBehaviour
 			
 			if (item.IsDownloadable && item.IsFileCached() == false)
 			{
-				LoadBackground("ScBackground-01");
+				LoadBackground(Globals.OPTION_DEFAULT_BACKGROUND);
 			}
 		}
 		LoadBackground(Globals.options.background);
@@ -842,7 +842,7 @@ public class Admin : MonoBehaviour
 					if (board.hintSystem.listHints[h] != null)
 					{
 						board.hintSystem.listHints[h].randomNumber = (int)(SimpleRNG.GetUniform() * 100000);
-						if (board.hintSystem.listHints[h].hintScore > 5)
+						if (board.hintSystem.listHints[h].hintScore > HintSystem.SCORE_LOW)
 						{
 							notHighPriority = false;
 						}
@@ -856,7 +856,7 @@ public class Admin : MonoBehaviour
 				
 				if (board.hintSystem.listHints.Count > 0)
 				{
-	           		int toProcess = Mathf.Min(4, board.hintSystem.listHints.Count);
+	           		int toProcess = Mathf.Min(HintSystem.NUM_SHOW_HINTS, board.hintSystem.listHints.Count);
 	           		int processed = 0;
 					for (int h = 0; h < board.hintSystem.listHints.Count; h++)
 					{

@@ -25,7 +25,7 @@ public class Options
 
 	public bool kulKar = false;											// As Platinum user ?
 	
-	public int scoring = 0;												// Scoring used for the game.  0 = standard, 1 = vegas, 2 = none.
+	public int scoring = Globals.SCORING_NONE;												// Scoring used for the game.  0 = none, 1 = standard, 2 = vegas.
 	public bool showTimeMoves = false;									// Show the time and moves of the game
 	
 	public string shownUpdateMessage = string.Empty;					// The version that was shown with an update message
@@ -166,15 +166,15 @@ public class Options
 		
 		language = NorvitiaSave.GetString("s.o.language", "default");
 		didRate = NorvitiaSave.GetBool("s.o.didRate", false, saveType, NorvitiaSave.OverwriteWith.Highest);
-		shownUpdateMessage = NorvitiaSave.GetString("s.o.shownUpdateMessage", "d", NorvitiaSave.SaveType.Local);
+		shownUpdateMessage = NorvitiaSave.GetString("s.o.shownUpdateMessage", Globals.UPDATE_VERSION, NorvitiaSave.SaveType.Local);
 		starsCount = NorvitiaSave.GetInt("s.o.starsCount", 0, saveType, NorvitiaSave.OverwriteWith.Highest);
 		
 		showTimeMoves = NorvitiaSave.GetBool("s.o.showTimeMoves", false, saveType);
 
 		useSounds = NorvitiaSave.GetBool("s.o.useSounds", true, saveType);
-		cardFrontSet = NorvitiaSave.GetInt("s.o.cardFrontSet", 0);
-		cardBackSet = NorvitiaSave.GetInt("s.o.cardBackSet", 0);
-		background = NorvitiaSave.GetString("s.o.background", "ScBackground-01");
+		cardFrontSet = NorvitiaSave.GetInt("s.o.cardFrontSet", Globals.OPTION_DEFAULT_CARDFRONTSET);
+		cardBackSet = NorvitiaSave.GetInt("s.o.cardBackSet", Globals.OPTION_DEFAULT_CARDBACKSET);
+		background = NorvitiaSave.GetString("s.o.background", Globals.OPTION_DEFAULT_BACKGROUND);
 		
 		notifications = NorvitiaSave.GetBool("s.o.notifications", true, saveType);
 		
@@ -189,7 +189,7 @@ public class Options
 		
 		useDraw3 = NorvitiaSave.GetBool("s.o.useDraw3", false, saveType);								// From 4.4.7 onwards
 		useLeftHanded = NorvitiaSave.GetBool("s.o.useLeftHanded", false, saveType);					// From 4.5.3 onwards
-		scoring = NorvitiaSave.GetInt("s.o.scoring", 0, saveType);										// From 4.7.3 onwards - scoring
+		scoring = NorvitiaSave.GetInt("s.o.scoring", Globals.SCORING_NONE, saveType);										// From 4.7.3 onwards - scoring
 		
 		vegasCumulative = NorvitiaSave.GetBool("s.o.vegasCumulative", false, saveType);				// From 4.7.3 onwards - vegas scoring
 		vegasScore = NorvitiaSave.GetInt("s.o.vegasScore", 0, saveType, NorvitiaSave.OverwriteWith.Highest);			// From 4.7.3 onwards - global vegas score

@@ -188,8 +188,8 @@ public class GoalList : NorvitiaPanel
 		
 		str = string.Format(strScore,
 				string.Empty,
-				gm.BestTime == 10000 ? "-" : string.Format("{0:00}:{1:00}", gm.BestTime / 60, gm.BestTime % 60),								// Fastest Game
-				gm.BestMoves == 10000 ? "-" : gm.BestMoves.ToString(),			 																// Fewest Moves
+				gm.BestTime == GoalManager.LOWEST_DEFAULT ? "-" : string.Format("{0:00}:{1:00}", gm.BestTime / 60, gm.BestTime % 60),								// Fastest Game
+				gm.BestMoves == GoalManager.LOWEST_DEFAULT ? "-" : gm.BestMoves.ToString(),			 																// Fewest Moves
 				gm.BestStandardScore, 																																			// Best Score
 				Globals.admin.board.GetDollarString(gm.BestVegasScore),																											// Highest Winnings
 				gm.NumCurrentStreak,																																			// Current Streak

@@ -15,7 +15,7 @@ public class LoadAdmin : MonoBehaviour
 
     void Awake()
     {
-        if (Globals.hasRunInit || SceneManager.GetActiveScene().name == "SceneMain")
+        if (Globals.hasRunInit || SceneManager.GetActiveScene().name == Globals.SCENE_MAIN)
         {
             dontStart = true;
             return;
@@ -27,13 +27,13 @@ public class LoadAdmin : MonoBehaviour
        
         Application.runInBackground = false;
 
-        string platform = "1x";
+        string platform = Globals.TK2DSYSTEM_1X;
 
         try
         {
             if ((int)Mathf.Min(cameraGame.pixelWidth, cameraGame.pixelHeight) >= 720 && SystemInfo.maxTextureSize >= 4096)
             {
-                platform = "2x";
+                platform = Globals.TK2DSYSTEM_2X;
                 Globals.is2x = true;
             }
         }
@@ -81,7 +81,7 @@ public class LoadAdmin : MonoBehaviour
     {
         if (!dontStart)
         {
-            SceneManager.LoadSceneAsync("SceneMain");
+            SceneManager.LoadSceneAsync(Globals.SCENE_MAIN);
         }
     }
     

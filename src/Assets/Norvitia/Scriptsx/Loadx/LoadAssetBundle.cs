@@ -22,7 +22,7 @@ public class LoadAssetBundle : MonoBehaviour
     {
         if (checkCache)
         {
-            download = WWW.LoadFromCacheOrDownload(Globals.GetHttpsUrl(thePath), 1);
+            download = WWW.LoadFromCacheOrDownload(Globals.GetHttpsUrl(thePath), Globals.VERSION_ASSETBUNDLES);
         }
         else
         {

@@ -25,7 +25,7 @@ public class NorvitiaiCloudEvents : MonoBehaviour
 	{
 		PlayerPrefs.SetString(NorvitiaSave.CLOUD_PREFIX + NorvitiaSaveManager.SAVE_KEY, iCloudBinding.getString(NorvitiaSaveManager.SAVE_KEY));
 		Globals.scheduledCloudLoad = true;
-		if (SceneManager.GetActiveScene().name == "SceneMain" && Globals.admin != null)
+		if (SceneManager.GetActiveScene().name == Globals.SCENE_MAIN && Globals.admin != null)
 		{
 			Globals.saveManager.Load(NorvitiaSave.SaveType.Cloud);
 			Globals.scheduledCloudLoad = false;
