@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class HintItem : object
+public class HintItem
 {
 	public HintSystem.HINT_TYPE hintType;
 	public HintSystem.HINT_TARGET_TYPE hintTargetType;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class HintTarget : object
+public class HintTarget
 {
 	public HintSystem.HINT_TARGET_TYPE hintTargetType;
 	public Card cardTarget;

@@ -2,11 +2,9 @@ using System;
 
 public class ItemDownloadManager : DownloadManager
 {
-	public ItemDownloadManager() {}
-
 	public void DownloadBackground(BackgroundItem background)
 	{
-		if ((UnityEngine.Object)background == (UnityEngine.Object)null)
+		if (background == null)
 		{
 			return;
 		}
@@ -34,7 +32,7 @@ public class ItemDownloadManager : DownloadManager
 
 	public void DownloadCardFrontSet(CardFrontSetItem cardFrontSetItem)
 	{
-		if ((UnityEngine.Object)cardFrontSetItem == (UnityEngine.Object)null)
+		if (cardFrontSetItem == null)
 		{
 			return;
 		}

@@ -7,8 +7,6 @@ public class Keytk2dUITextInput : tk2dUITextInput
 	public bool isKey;
 	public bool isName;
 
-	public Keytk2dUITextInput() {}
-
 	public override string Text
 	{
 		get

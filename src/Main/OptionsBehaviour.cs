@@ -399,8 +399,6 @@ public class OptionsBehaviour : NorvitiaPanel {
 
 		// Update scoring
 		SetScoringText();
-
-		return;
 	}
 
 	public void UpdateLanguage() {

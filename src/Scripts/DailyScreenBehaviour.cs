@@ -297,26 +297,26 @@ public class DailyScreenBehaviour : NorvitiaPanel
         {
             switch (firstDay.DayOfWeek)
             {
-                case (DayOfWeek.Monday):    j = 0; break;
-                case (DayOfWeek.Tuesday):   j = 1; break;
-                case (DayOfWeek.Wednesday): j = 2; break;
-                case (DayOfWeek.Thursday):  j = 3; break;
-                case (DayOfWeek.Friday):    j = 4; break;
-                case (DayOfWeek.Saturday):  j = 5; break;
-                case (DayOfWeek.Sunday):    j = 6; break;
+                case DayOfWeek.Monday:    j = 0; break;
+                case DayOfWeek.Tuesday:   j = 1; break;
+                case DayOfWeek.Wednesday: j = 2; break;
+                case DayOfWeek.Thursday:  j = 3; break;
+                case DayOfWeek.Friday:    j = 4; break;
+                case DayOfWeek.Saturday:  j = 5; break;
+                case DayOfWeek.Sunday:    j = 6; break;
             }
         }
         else
         {
             switch (firstDay.DayOfWeek)
             {
-                case (DayOfWeek.Sunday):    j = 0; break;
-                case (DayOfWeek.Monday):    j = 1; break;
-                case (DayOfWeek.Tuesday):   j = 2; break;
-                case (DayOfWeek.Wednesday): j = 3; break;
-                case (DayOfWeek.Thursday):  j = 4; break;
-                case (DayOfWeek.Friday):    j = 5; break;
-                case (DayOfWeek.Saturday):  j = 6; break;
+                case DayOfWeek.Sunday:    j = 0; break;
+                case DayOfWeek.Monday:    j = 1; break;
+                case DayOfWeek.Tuesday:   j = 2; break;
+                case DayOfWeek.Wednesday: j = 3; break;
+                case DayOfWeek.Thursday:  j = 4; break;
+                case DayOfWeek.Friday:    j = 5; break;
+                case DayOfWeek.Saturday:  j = 6; break;
             }
         }
         

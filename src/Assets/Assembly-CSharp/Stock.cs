@@ -200,8 +200,8 @@ public class Stock : NorvitiaMonoBehaviour, IPointerClickHandler {
     private void ShowCurrentCardsFly(int cardIndex, int multiply) {
         int offset = (!Globals.options.useLeftHanded) ? CARD_OFFSET : CARD_OFFSET * -1;
         if (cardIndex >= 0 && cardIndex < listCards.Count && !listCards[cardIndex].isFlying) {
-            listCards[cardIndex].spriteBack.gameObject.SetActive(value: false);
-            listCards[cardIndex].spriteCard.gameObject.SetActive(value: true);
+            listCards[cardIndex].spriteBack.gameObject.SetActive(false);
+            listCards[cardIndex].spriteCard.gameObject.SetActive(true);
             listCards[cardIndex].SetNextZ();
             listCards[cardIndex].SetCollider(true, null);
             listCards[cardIndex].FlyCard(transformWaste.localPosition - new Vector3(offset * multiply, 0f, 0f), null, false, false, false, TIME_NEXT, 0f, true);
@@ -232,9 +232,9 @@ public class Stock : NorvitiaMonoBehaviour, IPointerClickHandler {
             return;
         }
         for (int i = index; i < listCards.Count; i++) {
-            if (!(listCards[i] == null)) {
-                listCards[i].spriteCard.gameObject.SetActive(value: false);
-                listCards[i].spriteBack.gameObject.SetActive(value: false);
+            if (listCards[i] != null) {
+                listCards[i].spriteCard.gameObject.SetActive(false);
+                listCards[i].spriteBack.gameObject.SetActive(false);
                 listCards[i].spriteCard.transK.localScale = Vector3.one;
                 listCards[i].spriteBack.transK.localScale = Vector3.one;
                 listCards[i].SetCollider(false, null);
@@ -247,10 +247,10 @@ public class Stock : NorvitiaMonoBehaviour, IPointerClickHandler {
     public void HideAllStockCards(bool doFly) {
         for (int i = 0; i < listCards.Count; i++)
         {
-            if (!(listCards[i] == null))
+            if (listCards[i] != null)
             {
-                listCards[i].spriteCard.gameObject.SetActive(value: false);
-                listCards[i].spriteBack.gameObject.SetActive(value: true);
+                listCards[i].spriteCard.gameObject.SetActive(false);
+                listCards[i].spriteBack.gameObject.SetActive(true);
                 listCards[i].spriteCard.transK.localScale = Vector3.one;
                 listCards[i].spriteBack.transK.localScale = Vector3.one;
                 listCards[i].SetCollider(false, null);
@@ -267,7 +267,7 @@ public class Stock : NorvitiaMonoBehaviour, IPointerClickHandler {
             }
         }
         if (doFly) {
-            base.StartCoroutine(ThreadHideAllStockCards());
+            StartCoroutine(ThreadHideAllStockCards());
         }
     }
 
@@ -275,7 +275,7 @@ public class Stock : NorvitiaMonoBehaviour, IPointerClickHandler {
         isResetting = true;
         yield return new WaitForSeconds(0.25f);
         for (int i = 0; i < listCards.Count; i++) {
-            if (!(listCards[i] == null)) {
+            if (listCards[i] != null) {
                 listCards[i].SetCollider(false, null);
             }
         }

@@ -47,7 +47,7 @@ public class UndoSystem {
         undoItem.cardMoveFrom = cardMoveFrom;
         undoItem.indexFrom = indexFrom;
         undoItem.score = score;
-        undoItem.cardMoveFromOpened = ((!(undoItem.cardMoveFrom != null)) ? false : undoItem.cardMoveFrom.opened);
+        undoItem.cardMoveFromOpened = undoItem.cardMoveFrom != null && undoItem.cardMoveFrom.opened;
         listUndoItems.Add(undoItem);
     }
 

@@ -33,11 +33,6 @@ public class HintSystem {
 	private Tweener tweenFadeOutBlack;
 
 	//-----------------------------------------------------------------------------------------------------
-	public HintSystem() {
-		
-	}
-
-	//-----------------------------------------------------------------------------------------------------
 	public void AddHint(HINT_TYPE hintType, HINT_TARGET_TYPE hintTargetType, Card cardSource, Card cardTarget, int index, int hintScore, bool showHint) {
 		HintItem hi = new HintItem();
 		hi.hintType = hintType;

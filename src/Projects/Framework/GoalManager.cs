@@ -36,7 +36,7 @@ public class GoalManager
 
 	public int BestTime = -1;
 	public int BestMoves = -1;
-	public int BestVegasScore = (-52);
+	public int BestVegasScore = -52;
 	public int BestStandardScore = 0;
 
 	public int NumCurrentStreak = 0;
@@ -53,33 +53,33 @@ public class GoalManager
 
 	public GoalManager()
 	{
-		GoalDraw1 = new Goal("draw1", "draw1", "xxx", 1, false, (1), (-1), Goal.GOAL_PROGRESS.NUM_COMPLETED_DRAW1_GAMES);
+		GoalDraw1 = new Goal("draw1", "draw1", "xxx", 1, false, 1, -1, Goal.GOAL_PROGRESS.NUM_COMPLETED_DRAW1_GAMES);
 		ListGoals.Add(GoalDraw1);
 
-		GoalDraw3 = new Goal("draw3", "draw3", "xxx", 1, false, (1), (-1), Goal.GOAL_PROGRESS.NUM_COMPLETED_DRAW3_GAMES);
+		GoalDraw3 = new Goal("draw3", "draw3", "xxx", 1, false, 1, -1, Goal.GOAL_PROGRESS.NUM_COMPLETED_DRAW3_GAMES);
 		ListGoals.Add(GoalDraw3);
 
-		GoalDailyExclusive = new Goal("dailyexclusive", "dailyexclusive", "xxx", 1, false, (1), (-1), Goal.GOAL_PROGRESS.NUM_COMPLETED_DAILY_GAMES);
+		GoalDailyExclusive = new Goal("dailyexclusive", "dailyexclusive", "xxx", 1, false, 1, -1, Goal.GOAL_PROGRESS.NUM_COMPLETED_DAILY_GAMES);
 		ListGoals.Add(GoalDailyExclusive);
 
-		GoalDailyMonth = new Goal("dailymonth", "dailymonth", "xxx", 10, false, (1), (-1), Goal.GOAL_PROGRESS.SPECIAL);
+		GoalDailyMonth = new Goal("dailymonth", "dailymonth", "xxx", 10, false, 1, -1, Goal.GOAL_PROGRESS.SPECIAL);
 		ListGoals.Add(GoalDailyMonth);
 
-		GoalGames1 = new Goal("games1", "games", "xxx", 2, true, (10), (-1), Goal.GOAL_PROGRESS.NUM_COMPLETED_GAMES);
+		GoalGames1 = new Goal("games1", "games", "xxx", 2, true, 10, -1, Goal.GOAL_PROGRESS.NUM_COMPLETED_GAMES);
 		ListGoals.Add(GoalGames1);
-		GoalGames2 = new Goal("games2", "games", "xxx", 3, true, (50), (-1), Goal.GOAL_PROGRESS.NUM_COMPLETED_GAMES);
+		GoalGames2 = new Goal("games2", "games", "xxx", 3, true, 50, -1, Goal.GOAL_PROGRESS.NUM_COMPLETED_GAMES);
 		ListGoals.Add(GoalGames2);
-		GoalGames3 = new Goal("games3", "games", "xxx", 4, true, (100), (-1), Goal.GOAL_PROGRESS.NUM_COMPLETED_GAMES);
+		GoalGames3 = new Goal("games3", "games", "xxx", 4, true, 100, -1, Goal.GOAL_PROGRESS.NUM_COMPLETED_GAMES);
 		ListGoals.Add(GoalGames3);
-		GoalGames4 = new Goal("games4", "games", "xxx", 5, true, (500), (-1), Goal.GOAL_PROGRESS.NUM_COMPLETED_GAMES);
+		GoalGames4 = new Goal("games4", "games", "xxx", 5, true, 500, -1, Goal.GOAL_PROGRESS.NUM_COMPLETED_GAMES);
 		ListGoals.Add(GoalGames4);
-		GoalGames5 = new Goal("games5", "games", "xxx", 10, true, (1000), (-1), Goal.GOAL_PROGRESS.NUM_COMPLETED_GAMES);
+		GoalGames5 = new Goal("games5", "games", "xxx", 10, true, 1000, -1, Goal.GOAL_PROGRESS.NUM_COMPLETED_GAMES);
 		ListGoals.Add(GoalGames5);
-		GoalGames6 = new Goal("games6", "games", "xxx", 20, true, (2000), (-1), Goal.GOAL_PROGRESS.NUM_COMPLETED_GAMES);
+		GoalGames6 = new Goal("games6", "games", "xxx", 20, true, 2000, -1, Goal.GOAL_PROGRESS.NUM_COMPLETED_GAMES);
 		ListGoals.Add(GoalGames6);
-		GoalGames7 = new Goal("games7", "games", "xxx", 30, true, (3000), (-1), Goal.GOAL_PROGRESS.NUM_COMPLETED_GAMES);
+		GoalGames7 = new Goal("games7", "games", "xxx", 30, true, 3000, -1, Goal.GOAL_PROGRESS.NUM_COMPLETED_GAMES);
 		ListGoals.Add(GoalGames7);
-		GoalGames8 = new Goal("games8", "games", "xxx", 50, true, (5000), (-1), Goal.GOAL_PROGRESS.NUM_COMPLETED_GAMES);
+		GoalGames8 = new Goal("games8", "games", "xxx", 50, true, 5000, -1, Goal.GOAL_PROGRESS.NUM_COMPLETED_GAMES);
 		ListGoals.Add(GoalGames8);
 	}
 
@@ -111,7 +111,7 @@ public class GoalManager
 		NorvitiaSave.SetInt("s.stats.HintsUsed", HintsUsed);
 		NorvitiaSave.SetInt("s.stats.UndosUsed", UndosUsed);
 
-		for (int i = 0; (i < ListGoals.Count); i = (i + 1))
+		for (int i = 0; i < ListGoals.Count; i++)
 		{
 			ListGoals[i].Save();
 		}
@@ -131,7 +131,7 @@ public class GoalManager
 
 		BestTime = NorvitiaSave.GetInt("s.stats.BestTime", LOWEST_DEFAULT, saveType, NorvitiaSave.OverwriteWith.Lowest);
 		BestMoves = NorvitiaSave.GetInt("s.stats.BestMoves", LOWEST_DEFAULT, saveType, NorvitiaSave.OverwriteWith.Lowest);
-		BestVegasScore = NorvitiaSave.GetInt("s.stats.BestVegasScore", (-52), saveType, NorvitiaSave.OverwriteWith.Highest);
+		BestVegasScore = NorvitiaSave.GetInt("s.stats.BestVegasScore", -52, saveType, NorvitiaSave.OverwriteWith.Highest);
 		BestStandardScore = NorvitiaSave.GetInt("s.stats.BestStandardScore", 0, saveType, NorvitiaSave.OverwriteWith.Highest);
 
 		NumCurrentStreak = NorvitiaSave.GetInt("s.stats.NumCurrentStreak", 0, saveType, NorvitiaSave.OverwriteWith.Highest);
@@ -144,7 +144,7 @@ public class GoalManager
 		HintsUsed = NorvitiaSave.GetInt("s.stats.HintsUsed", 0, saveType, NorvitiaSave.OverwriteWith.Highest);
 		UndosUsed = NorvitiaSave.GetInt("s.stats.UndosUsed", 0, saveType, NorvitiaSave.OverwriteWith.Highest);
 
-		for (int i = 0; (i < ListGoals.Count); i = (i + 1))
+		for (int i = 0; i < ListGoals.Count; i++)
 		{
 			ListGoals[i].Load(saveType);
 		}
@@ -164,7 +164,7 @@ public class GoalManager
 
 		BestTime = LOWEST_DEFAULT;
 		BestMoves = LOWEST_DEFAULT;
-		BestVegasScore = (-52);
+		BestVegasScore = -52;
 		BestStandardScore = 0;
 
 		NumCurrentStreak = 0;
@@ -181,7 +181,7 @@ public class GoalManager
 	public bool CheckGoals()
 	{
 		bool newGoalObtained = false;
-		for (int i = 0; i < ListGoals.Count; i = i + 1)
+		for (int i = 0; i < ListGoals.Count; i++)
 		{
 			Goal g = ListGoals[i];
 			if (CheckReachedGoal(g))
@@ -205,9 +205,7 @@ public class GoalManager
 			return false;
 		}
 
-		int count = g.GetGoalProgress();
-
-		return (count >= g.GoalValue);
+		return g.GetGoalProgress() >= g.GoalValue;
 	}
 
 	public void SetCompletedGame(int completedTime, int totalMoves, bool wasDeal3, int totalScore, bool wasDaily)
@@ -215,11 +213,11 @@ public class GoalManager
 		if (wasDeal3) { NumDeal3GamesWon = NumDeal3GamesWon + 1; } else { NumDeal1GamesWon = NumDeal1GamesWon + 1; }
 		if (wasDeal3) { NumDeal3GamesPlayed = NumDeal3GamesPlayed + 1; } else { NumDeal1GamesPlayed = NumDeal1GamesPlayed + 1; }
 
-		if (BestTime == LOWEST_DEFAULT || BestTime > (completedTime))
+		if (BestTime == LOWEST_DEFAULT || BestTime > completedTime)
 		{
 			BestTime = completedTime;
 		}
-		if (BestMoves == LOWEST_DEFAULT || BestMoves > (totalMoves))
+		if (BestMoves == LOWEST_DEFAULT || BestMoves > totalMoves)
 		{
 			BestMoves = totalMoves;
 		}
@@ -240,7 +238,7 @@ public class GoalManager
 
 		if (PreviousStreakWin)
 		{
-			NumCurrentStreak = (NumCurrentStreak + 1);
+			NumCurrentStreak = NumCurrentStreak + 1;
 		}
 		else
 		{
@@ -273,7 +271,7 @@ public class GoalManager
 				now = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 11, 0, 0, DateTime.Now.Kind);
 			}
 			TimeSpan nextNotificationTime = now.AddHours(48).Subtract(DateTime.Now); // We add 48 hours since we don't want the notification to appear too early after completing a game.
-			if (Globals.options.androidDailyNotificationId != (-1))
+			if (Globals.options.androidDailyNotificationId != -1)
 			{
 				Prime31.EtceteraAndroid.cancelNotification(Globals.options.androidDailyNotificationId);
 			}
@@ -286,7 +284,7 @@ public class GoalManager
 				config.vibrate = false;
 				config.smallIcon = "notification_small_icon";
 				config.largeIcon = "notification_large_icon";
-				config.requestCode = (-1);
+				config.requestCode = -1;
 				Globals.options.androidDailyNotificationId = Prime31.EtceteraAndroid.scheduleNotification(config);
 			}
 		}

@@ -616,11 +616,7 @@ public static class Globals
     /// </summary>
     public static bool IsLowMemoryDevice()
     {
-        if (SystemInfo.systemMemorySize > 0 && SystemInfo.systemMemorySize < 520)
-        {
-            return true;
-        }
-        return false;
+        return SystemInfo.systemMemorySize > 0 && SystemInfo.systemMemorySize < 520;
     }
 
 	/// <summary>

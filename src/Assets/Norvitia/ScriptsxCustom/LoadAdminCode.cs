@@ -7,7 +7,7 @@ public class LoadAdminCode : MonoBehaviour
     public Transform TransformAnchor;
     void Start()
     {
-        GameObject go = (GameObject)Object.Instantiate(PrefabSpriteLoad, Vector3.zero, Quaternion.identity);
+        GameObject go = Object.Instantiate(PrefabSpriteLoad, Vector3.zero, Quaternion.identity);
         go.transform.parent = TransformAnchor;
         go.transform.localPosition = Vector3.zero;
     }

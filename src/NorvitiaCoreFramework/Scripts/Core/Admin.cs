@@ -347,10 +347,6 @@ public class Admin : MonoBehaviour
             Globals.options.lastPlayedDate = Globals.GetTodaysDateAsInt();
             Globals.options.daysPlayed++;
         }
-        else
-        {
-            return;
-        }
     }
 
 	public void SetBackgroundScale()
@@ -599,15 +595,13 @@ public class Admin : MonoBehaviour
 	
 	public void AnalyticsLogEvent(string name, string parameter)
 	{	
-		string Event_Name = name;
 		var eventParameters = new Dictionary<string, object>();
 		eventParameters.Add("Parameter", parameter);
-		FlurryAnalyticsLogEventWithParameters(Event_Name, eventParameters);
+		FlurryAnalyticsLogEventWithParameters(name, eventParameters);
 		
-		Event_Name = name;
 		eventParameters = new Dictionary<string, object>();
 		eventParameters.Add("Parameter", parameter);
-		UnityAnalyticsLogEventWithParameters(Event_Name, eventParameters);
+		UnityAnalyticsLogEventWithParameters(name, eventParameters);
 	}
 	
 	public void AnalyticsLogEventWithParameters(string eventName, Dictionary<string, object> eventParameters)

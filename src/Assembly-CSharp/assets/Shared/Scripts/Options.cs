@@ -58,8 +58,7 @@ public class Options
 			}
 			else
 			{
-				int currentStarsCount = starsCount;
-				listStarsCount.Add(value - currentStarsCount);
+				listStarsCount.Add(value - starsCount);
 				if (listStarsCount.Count > 20)
 				{
 					listStarsCount[1] += listStarsCount[0];

@@ -107,9 +107,7 @@ public class KxGuiAnchor : MonoBehaviour
         );
         appliedOffset = offset - newPosition;
 
-        Vector3 TheVector = trans.localPosition;
-
-        if (TheVector != offset)
+        if (trans.localPosition != offset)
         {
             trans.localPosition = offset;
         }

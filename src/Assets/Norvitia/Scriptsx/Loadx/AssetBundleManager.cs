@@ -67,8 +67,7 @@ public class AssetBundleManager
 
     public static string GetLocalPathPrefix()
     {
-        string path = "file://";
-        return path;
+        return "file://";
     }
 
     // Get Path

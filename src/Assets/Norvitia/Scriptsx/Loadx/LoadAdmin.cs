@@ -23,7 +23,7 @@ public class LoadAdmin : MonoBehaviour
 
         Globals.loadAdmin = this;
        
-        Screen.fullScreen = (Globals.HasBelowAndroid8()) ? false : true;
+        Screen.fullScreen = !Globals.HasBelowAndroid8();
        
         Application.runInBackground = false;
 
@@ -31,7 +31,7 @@ public class LoadAdmin : MonoBehaviour
 
         try
         {
-            if ((int)Mathf.Min(cameraGame.pixelWidth, cameraGame.pixelHeight) >= 720 && SystemInfo.maxTextureSize >= 4096)
+            if (Mathf.Min(cameraGame.pixelWidth, cameraGame.pixelHeight) >= 720 && SystemInfo.maxTextureSize >= 4096)
             {
                 platform = Globals.TK2DSYSTEM_2X;
                 Globals.is2x = true;

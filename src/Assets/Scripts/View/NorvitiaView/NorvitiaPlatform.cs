@@ -61,7 +61,7 @@ public class NorvitiaPlatform
 	{
 		if (Globals.loadAdmin.prefabPlatformiOS != null)
 		{
-			GameObject.DontDestroyOnLoad((GameObject)GameObject.Instantiate(Globals.loadAdmin.prefabPlatformiOS));
+			GameObject.DontDestroyOnLoad(GameObject.Instantiate(Globals.loadAdmin.prefabPlatformiOS));
 		}
 	}
 
@@ -76,13 +76,13 @@ public class NorvitiaPlatform
 		{
 			if (Globals.loadAdmin.prefabPlatformAmazon != null)
 			{
-				tempObject = (GameObject)GameObject.Instantiate(Globals.loadAdmin.prefabPlatformAmazon);
+				tempObject = GameObject.Instantiate(Globals.loadAdmin.prefabPlatformAmazon);
 			}
 		} else if (NorvitiaPlatform.platformType == PlatformType.GooglePlay)
 		{
 			if (Globals.loadAdmin.prefabPlatformGooglePlay != null)
 			{
-				tempObject = (GameObject)GameObject.Instantiate(Globals.loadAdmin.prefabPlatformGooglePlay);
+				tempObject = GameObject.Instantiate(Globals.loadAdmin.prefabPlatformGooglePlay);
 			}
 		}
 		
@@ -102,25 +102,25 @@ public class NorvitiaPlatform
 		{
 			if (Globals.loadAdmin.prefabPlatformMacAppStore != null)
 			{
-				tempObject = (GameObject)GameObject.Instantiate(Globals.loadAdmin.prefabPlatformMacAppStore);
+				tempObject = GameObject.Instantiate(Globals.loadAdmin.prefabPlatformMacAppStore);
 			}
 		} else if (NorvitiaPlatform.platformType == PlatformType.PC)
 		{
 			if (Globals.loadAdmin.prefabPlatformPc != null)
 			{
-				tempObject = (GameObject)GameObject.Instantiate(Globals.loadAdmin.prefabPlatformPc);
+				tempObject = GameObject.Instantiate(Globals.loadAdmin.prefabPlatformPc);
 			}
 		} else if (NorvitiaPlatform.platformType == PlatformType.WindowsUniversal)
 		{
 			if (Globals.loadAdmin.prefabPlatformWindowsUniversal != null)
 			{
-				tempObject = (GameObject)GameObject.Instantiate(Globals.loadAdmin.prefabPlatformWindowsUniversal);
+				tempObject = GameObject.Instantiate(Globals.loadAdmin.prefabPlatformWindowsUniversal);
 			}
 		} else if (NorvitiaPlatform.platformType == PlatformType.Web)
 		{
 			if (Globals.loadAdmin.prefabPlatformWeb != null)
 			{
-				tempObject = (GameObject)GameObject.Instantiate(Globals.loadAdmin.prefabPlatformWeb);
+				tempObject = GameObject.Instantiate(Globals.loadAdmin.prefabPlatformWeb);
 			}
 		}
 

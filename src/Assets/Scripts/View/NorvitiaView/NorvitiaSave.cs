@@ -21,11 +21,6 @@ public class NorvitiaSave
 		CurrentSavetype
 	}
 
-	public NorvitiaSave()
-	{
-
-	}
-	
 	public static void SetInt(string key, int value)
 	{
 		Globals.saveManager.AddSavegameItem(new SavegameItem(key, value), SaveType.Local);
@@ -164,7 +159,7 @@ public class NorvitiaSave
 			}
 			if (item.Value is float)
 			{
-				returnValue = (float)((float)item.Value);
+				returnValue = (float)item.Value;
 			}
 		}
 		
@@ -272,9 +267,9 @@ public class NorvitiaSave
 		switch (overwriteWith)
 		{
 			case OverwriteWith.Highest:
-				return returnValue || oldValue ? true : false;
+				return returnValue || oldValue;
 			case OverwriteWith.Lowest:
-				return (returnValue && oldValue) ? true : false;
+				return returnValue && oldValue;
 			case OverwriteWith.CurrentSavetype:
 			default:
 				return returnValue;
