@@ -129,8 +129,8 @@ public class NorvitiaAdBanner : MonoBehaviour
 					if (this.downloadingFile.isDone)
 					{
 						string errorString = this.downloadingFile.error;
-						Texture2D textureNonReadable = (!string.IsNullOrEmpty(errorString)) ? null : this.downloadingFile.textureNonReadable;
-						byte[] bytes = (!string.IsNullOrEmpty(errorString)) ? null : this.downloadingFile.bytes;
+						Texture2D textureNonReadable = string.IsNullOrEmpty(errorString) ? this.downloadingFile.textureNonReadable : null;
+						byte[] bytes = string.IsNullOrEmpty(errorString) ? this.downloadingFile.bytes : null;
 						finished = true;
 						this.downloadingFile.Dispose();
 						this.downloadingFile = null;

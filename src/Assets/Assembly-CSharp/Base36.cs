@@ -19,7 +19,7 @@ public static class Base36 {
             for (int i = 0; i < value.Length; i++) {
                 result += Digits.IndexOf(value[i]) * (long)Math.Pow(Digits.Length, value.Length - i - 1);
             }
-            return (!isNegative) ? result : (result * -1);
+            return isNegative ? (result * -1) : result;
         } catch (Exception) {
             return 0L;
         }
@@ -39,7 +39,7 @@ public static class Base36 {
                 quotient = value / 36;
                 value = quotient;
             } while (quotient != 0L);
-            return (!isNegative) ? text : ("-" + text);
+            return isNegative ? ("-" + text) : text;
         } catch (Exception) {
             return string.Empty;
         }

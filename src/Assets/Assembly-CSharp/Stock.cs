@@ -143,7 +143,7 @@ public class Stock : NorvitiaMonoBehaviour, IPointerClickHandler {
         }        
 
         Globals.admin.board.undoSystem.AddUndo(
-            (!Globals.options.useDraw3) ? UndoSystem.UNDO_TYPE.DREW_1 : UndoSystem.UNDO_TYPE.DREW_3,
+            Globals.options.useDraw3 ? UndoSystem.UNDO_TYPE.DREW_3 : UndoSystem.UNDO_TYPE.DREW_1,
             null, null,
             amount, 0);
 
@@ -198,7 +198,7 @@ public class Stock : NorvitiaMonoBehaviour, IPointerClickHandler {
     }
 
     private void ShowCurrentCardsFly(int cardIndex, int multiply) {
-        int offset = (!Globals.options.useLeftHanded) ? CARD_OFFSET : CARD_OFFSET * -1;
+        int offset = Globals.options.useLeftHanded ? CARD_OFFSET * -1 : CARD_OFFSET;
         if (cardIndex >= 0 && cardIndex < listCards.Count && !listCards[cardIndex].isFlying) {
             listCards[cardIndex].spriteBack.gameObject.SetActive(false);
             listCards[cardIndex].spriteCard.gameObject.SetActive(true);

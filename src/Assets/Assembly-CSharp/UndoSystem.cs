@@ -133,7 +133,7 @@ public class UndoSystem {
 
     private void UndoToCard(UndoItem ui) {
         ui.cardSource.PositionChildCards(true);
-        ui.cardSource.MovedCard(ui.cardMoveFrom.trans.localPosition - new Vector3(0f, (!ui.cardMoveFromOpened) ? Board.CARD_OFFSET_CLOSED_Y : Globals.admin.board.GetCardOffsetY(ui.cardMoveFrom), 0f), ui.cardMoveFrom);
+        ui.cardSource.MovedCard(ui.cardMoveFrom.trans.localPosition - new Vector3(0f, ui.cardMoveFromOpened ? Globals.admin.board.GetCardOffsetY(ui.cardMoveFrom) : Board.CARD_OFFSET_CLOSED_Y, 0f), ui.cardMoveFrom);
         ui.cardMoveFrom.SetChildCard(ui.cardSource);
         if (!ui.cardMoveFromOpened) {
             ui.cardMoveFrom.SetClosed();

@@ -850,7 +850,7 @@ IDropHandler
 		{
 			if (listChildren[i] != null) 
 			{ 
-				currentHeight += (!listChildren[i].opened) ? Board.CARD_OFFSET_CLOSED_Y : Board.CARD_OFFSET_Y; 
+				currentHeight += listChildren[i].opened ? Board.CARD_OFFSET_Y : Board.CARD_OFFSET_CLOSED_Y; 
 			}
 		}
 		
