@@ -19,7 +19,7 @@ public class ItemDownloadManager : DownloadManager
 
 	public void OnFailedBackground()
 	{
-		Globals.admin.popupMessageBehaviour.Show(Globals.textManager.GetText("background failed", string.Empty), "cross", false, null);
+		Globals.admin.popupMessageBehaviour.Show(Globals.textManager.GetText("background failed"), "cross", false, null);
 	}
 
 	public void OnGetTextureBackground(DownloadManagerItem dmi, UnityEngine.Texture2D t)
@@ -47,7 +47,7 @@ public class ItemDownloadManager : DownloadManager
 
 	public void OnFailedCardFrontSet()
 	{
-		Globals.admin.popupMessageBehaviour.Show(Globals.textManager.GetText("background failed", string.Empty), "cross", false, null);
+		Globals.admin.popupMessageBehaviour.Show(Globals.textManager.GetText("background failed"), "cross", false, null);
 	}
 
 	public void OnGetTextureCardFrontSet(DownloadManagerItem dmi, UnityEngine.Texture2D t)

@@ -422,17 +422,17 @@ public class OptionsBehaviour : NorvitiaPanel {
 
 	// Clicked the credits button
 	private void ButtonCredits() {
-		Globals.admin.creditsBehaviour.Activate(-1f);
+		Globals.admin.creditsBehaviour.Activate();
 	}
 	
 	// Clicked the help button
 	private void ButtonHelp() {
-		Globals.admin.helpBehaviour.Activate(-1f);
+		Globals.admin.helpBehaviour.Activate();
 	}
 	
 	// Clicked the more games button
 	private void ButtonMoreGames() {
-		Globals.admin.shareListBehaviour.Activate(-1f);
+		Globals.admin.shareListBehaviour.Activate();
 	}
 
 	// Callback from message box asking about a premium background

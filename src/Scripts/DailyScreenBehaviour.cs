@@ -85,23 +85,23 @@ public class DailyScreenBehaviour : NorvitiaPanel
         }
         if (weekStartsWithMonday == true)
         {
-            TextHeaderDay1.text = Globals.textManager.GetText("SHORT MONDAY", string.Empty); TextHeaderDay1.maxChars = TextHeaderDay1.text.Length;
-            TextHeaderDay2.text = Globals.textManager.GetText("SHORT TUESDAY", string.Empty); TextHeaderDay2.maxChars = TextHeaderDay2.text.Length;
-            TextHeaderDay3.text = Globals.textManager.GetText("SHORT WEDNESDAY", string.Empty); TextHeaderDay3.maxChars = TextHeaderDay3.text.Length;
-            TextHeaderDay4.text = Globals.textManager.GetText("SHORT THURSDAY", string.Empty); TextHeaderDay4.maxChars = TextHeaderDay4.text.Length;
-            TextHeaderDay5.text = Globals.textManager.GetText("SHORT FRIDAY", string.Empty); TextHeaderDay5.maxChars = TextHeaderDay5.text.Length;
-            TextHeaderDay6.text = Globals.textManager.GetText("SHORT SATURDAY", string.Empty); TextHeaderDay6.maxChars = TextHeaderDay6.text.Length;
-            TextHeaderDay7.text = Globals.textManager.GetText("SHORT SUNDAY", string.Empty); TextHeaderDay7.maxChars = TextHeaderDay7.text.Length;
+            TextHeaderDay1.text = Globals.textManager.GetText("SHORT MONDAY"); TextHeaderDay1.maxChars = TextHeaderDay1.text.Length;
+            TextHeaderDay2.text = Globals.textManager.GetText("SHORT TUESDAY"); TextHeaderDay2.maxChars = TextHeaderDay2.text.Length;
+            TextHeaderDay3.text = Globals.textManager.GetText("SHORT WEDNESDAY"); TextHeaderDay3.maxChars = TextHeaderDay3.text.Length;
+            TextHeaderDay4.text = Globals.textManager.GetText("SHORT THURSDAY"); TextHeaderDay4.maxChars = TextHeaderDay4.text.Length;
+            TextHeaderDay5.text = Globals.textManager.GetText("SHORT FRIDAY"); TextHeaderDay5.maxChars = TextHeaderDay5.text.Length;
+            TextHeaderDay6.text = Globals.textManager.GetText("SHORT SATURDAY"); TextHeaderDay6.maxChars = TextHeaderDay6.text.Length;
+            TextHeaderDay7.text = Globals.textManager.GetText("SHORT SUNDAY"); TextHeaderDay7.maxChars = TextHeaderDay7.text.Length;
         }
         else
         {
-            TextHeaderDay1.text = Globals.textManager.GetText("SHORT SUNDAY", string.Empty); TextHeaderDay1.maxChars = TextHeaderDay1.text.Length;
-            TextHeaderDay2.text = Globals.textManager.GetText("SHORT MONDAY", string.Empty); TextHeaderDay2.maxChars = TextHeaderDay2.text.Length;
-            TextHeaderDay3.text = Globals.textManager.GetText("SHORT TUESDAY", string.Empty); TextHeaderDay3.maxChars = TextHeaderDay3.text.Length;
-            TextHeaderDay4.text = Globals.textManager.GetText("SHORT WEDNESDAY", string.Empty); TextHeaderDay4.maxChars = TextHeaderDay4.text.Length;
-            TextHeaderDay5.text = Globals.textManager.GetText("SHORT THURSDAY", string.Empty); TextHeaderDay5.maxChars = TextHeaderDay5.text.Length;
-            TextHeaderDay6.text = Globals.textManager.GetText("SHORT FRIDAY", string.Empty); TextHeaderDay6.maxChars = TextHeaderDay6.text.Length;
-            TextHeaderDay7.text = Globals.textManager.GetText("SHORT SATURDAY", string.Empty); TextHeaderDay7.maxChars = TextHeaderDay7.text.Length;
+            TextHeaderDay1.text = Globals.textManager.GetText("SHORT SUNDAY"); TextHeaderDay1.maxChars = TextHeaderDay1.text.Length;
+            TextHeaderDay2.text = Globals.textManager.GetText("SHORT MONDAY"); TextHeaderDay2.maxChars = TextHeaderDay2.text.Length;
+            TextHeaderDay3.text = Globals.textManager.GetText("SHORT TUESDAY"); TextHeaderDay3.maxChars = TextHeaderDay3.text.Length;
+            TextHeaderDay4.text = Globals.textManager.GetText("SHORT WEDNESDAY"); TextHeaderDay4.maxChars = TextHeaderDay4.text.Length;
+            TextHeaderDay5.text = Globals.textManager.GetText("SHORT THURSDAY"); TextHeaderDay5.maxChars = TextHeaderDay5.text.Length;
+            TextHeaderDay6.text = Globals.textManager.GetText("SHORT FRIDAY"); TextHeaderDay6.maxChars = TextHeaderDay6.text.Length;
+            TextHeaderDay7.text = Globals.textManager.GetText("SHORT SATURDAY"); TextHeaderDay7.maxChars = TextHeaderDay7.text.Length;
         }
         //
         ProcessDailySaves();
@@ -268,7 +268,7 @@ public class DailyScreenBehaviour : NorvitiaPanel
     {
         ShowHideDays(AllDays, false);
         
-        TextLabelAllMonths.text = Globals.textManager.GetText("ALL MONTHS", string.Empty) + " " + Globals.goalManager.NumDailyExclusiveCompletedGames.ToString();
+        TextLabelAllMonths.text = Globals.textManager.GetText("ALL MONTHS") + " " + Globals.goalManager.NumDailyExclusiveCompletedGames.ToString();
         TextLabelAllMonths.maxChars = TextLabelAllMonths.text.Length;
         TextLabelAllMonths.Commit();
         //
@@ -279,7 +279,7 @@ public class DailyScreenBehaviour : NorvitiaPanel
             case 1: showingCounter = completedInMonth2; break;
             case 2: showingCounter = completedInMonth3; break;
         }
-        TextLabelThisMonth.text = Globals.textManager.GetText("THIS MONTH", string.Empty) + " " + showingCounter.ToString();
+        TextLabelThisMonth.text = Globals.textManager.GetText("THIS MONTH") + " " + showingCounter.ToString();
         TextLabelThisMonth.maxChars = TextLabelThisMonth.text.Length;
         TextLabelThisMonth.Commit();
         //

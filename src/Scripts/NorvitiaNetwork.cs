@@ -68,8 +68,8 @@ public class NorvitiaNetwork : MonoBehaviour
 		}
 		o.hasAskedRate = true;
 		o.rateAskCount++;
-		Globals.admin.messageBoxBehaviour.Show(MessageBoxBehaviour.MSGBOX_TYPE.YES_NO, Globals.textManager.GetText("RATE MESSAGE", string.Empty),
-			Globals.textManager.GetText("Yes", string.Empty), Globals.textManager.GetText("No", string.Empty), string.Empty, MessageBoxRateReply, false);
+		Globals.admin.messageBoxBehaviour.Show(MessageBoxBehaviour.MSGBOX_TYPE.YES_NO, Globals.textManager.GetText("RATE MESSAGE"),
+			Globals.textManager.GetText("Yes"), Globals.textManager.GetText("No"), string.Empty, MessageBoxRateReply, false);
 	}
 
 	void MessageBoxRateReply(MessageBoxBehaviour.MSGBOX_RESULT result)

@@ -14,6 +14,6 @@ public class CreditsBehaviour : NorvitiaPanel
 
 	public void ButtonBack()
 	{
-		Globals.admin.optionsBehaviour.Activate(-1f);
+		Globals.admin.optionsBehaviour.Activate();
 	}
 }

@@ -44,7 +44,7 @@ public class Goal
 		}
 		else if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == Globals.SCENE_MAIN && Globals.admin != null)
 		{
-			Globals.admin.popupMessageBehaviour.Show(Globals.textManager.GetText("goal completed", string.Empty) + " " + GetDescription(), "star-list-on", false, this);
+			Globals.admin.popupMessageBehaviour.Show(Globals.textManager.GetText("goal completed") + " " + GetDescription(), "star-list-on", false, this);
 			KxGameSocial.Instance.ReportAchievement(this, 100);
 			Obtained = true;
 		}
@@ -78,7 +78,7 @@ public class Goal
 
 	public string GetDescription()
 	{
-		return Globals.textManager.GetText("goal description " + TextID, string.Empty).Replace("#", GoalValue.ToString()).Replace("%", GoalValue2.ToString());
+		return Globals.textManager.GetText("goal description " + TextID).Replace("#", GoalValue.ToString()).Replace("%", GoalValue2.ToString());
 	}
 
 	public void Save()

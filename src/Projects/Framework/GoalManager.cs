@@ -277,7 +277,7 @@ public class GoalManager
 			}
 			if (Globals.options.notifications)
 			{
-				string notificationText = Globals.textManager.GetText("notification daily", string.Empty);
+				string notificationText = Globals.textManager.GetText("notification daily");
 				Prime31.AndroidNotificationConfiguration config = new Prime31.AndroidNotificationConfiguration((long) nextNotificationTime.TotalSeconds, Globals.GAMENAME, notificationText, notificationText);
 				config.extraData = "notification daily";
 				config.sound = false;

@@ -25,12 +25,12 @@ public class HelpBehaviour : NorvitiaPanel
 
 	public string GetHelpText()
 	{
-		string helpText = Globals.textManager.GetText("HELP MESSAGE", string.Empty);
-		helpText = helpText.Replace("#1", Globals.textManager.GetText("HELP TIP 1", string.Empty));
-		helpText = helpText.Replace("#2", Globals.textManager.GetText("HELP TIP 2", string.Empty));
-		helpText = helpText.Replace("#3",Globals.textManager.GetText("HELP TIP 3", string.Empty));
-		helpText = helpText.Replace("#4", Globals.textManager.GetText("HELP TIP 4", string.Empty));
-		helpText = helpText.Replace("#5", Globals.textManager.GetText("HELP TIP 5", string.Empty));
+		string helpText = Globals.textManager.GetText("HELP MESSAGE");
+		helpText = helpText.Replace("#1", Globals.textManager.GetText("HELP TIP 1"));
+		helpText = helpText.Replace("#2", Globals.textManager.GetText("HELP TIP 2"));
+		helpText = helpText.Replace("#3",Globals.textManager.GetText("HELP TIP 3"));
+		helpText = helpText.Replace("#4", Globals.textManager.GetText("HELP TIP 4"));
+		helpText = helpText.Replace("#5", Globals.textManager.GetText("HELP TIP 5"));
 
 		return helpText;
 	}
@@ -66,6 +66,6 @@ public class HelpBehaviour : NorvitiaPanel
 
 	public void ButtonBack()
 	{
-		Globals.admin.optionsBehaviour.Activate(-1f);
+		Globals.admin.optionsBehaviour.Activate();
 	}
 }

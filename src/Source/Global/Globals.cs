@@ -339,22 +339,22 @@ public static class Globals
     {
         if (IsPcBuild())
         {
-            string _tappableOrDescText = textManager.GetText("Tap", string.Empty);
-            string _clickableOrDescText = textManager.GetText("Click", string.Empty);
+            string _tappableOrDescText = textManager.GetText("Tap");
+            string _clickableOrDescText = textManager.GetText("Click");
             if (!string.IsNullOrEmpty(_tappableOrDescText))
             {
                 textManager.ReplaceOnAll(_tappableOrDescText, _clickableOrDescText);
                 textManager.ReplaceOnAll(_tappableOrDescText.ToLower(), _clickableOrDescText.ToLower());
             }
-            _tappableOrDescText = textManager.GetText("Pinch", string.Empty);
-            _clickableOrDescText = textManager.GetText("MouseWheel", string.Empty);
+            _tappableOrDescText = textManager.GetText("Pinch");
+            _clickableOrDescText = textManager.GetText("MouseWheel");
             if (!string.IsNullOrEmpty(_tappableOrDescText))
             {
                 textManager.ReplaceOnAll(_tappableOrDescText, _clickableOrDescText);
                 textManager.ReplaceOnAll(_tappableOrDescText.ToLower(), _clickableOrDescText.ToLower());
             }
-            _tappableOrDescText = textManager.GetText("Swipe", string.Empty);
-            _clickableOrDescText = textManager.GetText("Drag", string.Empty);
+            _tappableOrDescText = textManager.GetText("Swipe");
+            _clickableOrDescText = textManager.GetText("Drag");
             if (!string.IsNullOrEmpty(_tappableOrDescText))
             {
                 textManager.ReplaceOnAll(_tappableOrDescText, _clickableOrDescText);

@@ -42,13 +42,13 @@ public class FinishedBehaviour : UnityEngine.MonoBehaviour
         {
             DateTime dt = Globals.GetIntDateAsDateTime(Globals.admin.board.dailyDate);
             string sDate = string.Format("{0} {1}", Globals.textManager.GetText("MONTH " + dt.Month.ToString("D2"), string.Empty), dt.Day);
-            TextTitle.text = sDate + " - " + Globals.textManager.GetText("Completed", string.Empty);
+            TextTitle.text = sDate + " - " + Globals.textManager.GetText("Completed");
             TextTitle.maxChars = TextTitle.text.Length;
             TextTitle.Commit();
         }
         else
         {
-            TextTitle.text = Globals.textManager.GetText("Completed", string.Empty);
+            TextTitle.text = Globals.textManager.GetText("Completed");
             TextTitle.maxChars = TextTitle.text.Length;
             TextTitle.Commit();
         }

@@ -294,9 +294,9 @@ public class Admin : MonoBehaviour
 
                 // Initial Setup
                 playScreenBehaviour.ButtonRandom();
-				tipsBoxBehaviour.Show(new string[] { Globals.textManager.GetText("WELCOME MESSAGE", string.Empty) + "\n\n" + Globals.textManager.GetText("HELP TIP 1", string.Empty),
-					Globals.textManager.GetText("HELP TIP 2", string.Empty), Globals.textManager.GetText("HELP TIP 3", string.Empty),
-					Globals.textManager.GetText("HELP TIP 4", string.Empty), Globals.textManager.GetText("HELP TIP 5", string.Empty)});
+				tipsBoxBehaviour.Show(new string[] { Globals.textManager.GetText("WELCOME MESSAGE") + "\n\n" + Globals.textManager.GetText("HELP TIP 1"),
+					Globals.textManager.GetText("HELP TIP 2"), Globals.textManager.GetText("HELP TIP 3"),
+					Globals.textManager.GetText("HELP TIP 4"), Globals.textManager.GetText("HELP TIP 5")});
 			}
 			else
 			{

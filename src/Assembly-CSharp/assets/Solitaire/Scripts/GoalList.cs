@@ -166,7 +166,7 @@ public class GoalList : NorvitiaPanel
 				"\n{25}" + // Average Number of Whole Game Moves
 				"\n{26}"; // Average Time of a Whole Game
 		
-		string str = Globals.textManager.GetText("STATS LABELS", string.Empty);
+		string str = Globals.textManager.GetText("STATS LABELS");
 		TextStatsHeaders.text = str;
 		TextStatsHeaders.maxChars = TextStatsHeaders.text.Length;
 		TextStatsHeaders.Commit ();
@@ -267,7 +267,7 @@ public class GoalList : NorvitiaPanel
 	
 	public void ButtonResetStats()
 	{
-		Globals.admin.messageBoxBehaviour.Show (MessageBoxBehaviour.MSGBOX_TYPE.YES_NO, Globals.textManager.GetText ("RESET STATS MESSAGE", string.Empty), Globals.textManager.GetText ("Yes", string.Empty), Globals.textManager.GetText ("No", string.Empty), string.Empty, MessageBoxResetStatsReply, false);
+		Globals.admin.messageBoxBehaviour.Show (MessageBoxBehaviour.MSGBOX_TYPE.YES_NO, Globals.textManager.GetText ("RESET STATS MESSAGE"), Globals.textManager.GetText ("Yes"), Globals.textManager.GetText ("No"), string.Empty, MessageBoxResetStatsReply, false);
 	}
 	
 	public void MessageBoxResetStatsReply(MessageBoxBehaviour.MSGBOX_RESULT result)

@@ -37,7 +37,7 @@ public class NorvitiaiCloudEvents : MonoBehaviour
 				shownPopupCount++;
 				if (shownPopupCount < 5)
 				{
-					Globals.admin.popupMessageBehaviour.Show (Globals.textManager.GetText ("CLOUD SYNCED", string.Empty), "check", false, null);
+					Globals.admin.popupMessageBehaviour.Show (Globals.textManager.GetText ("CLOUD SYNCED"), "check", false, null);
 				}
 			}
 		}
