@@ -8,13 +8,7 @@ public class ItemDownloadManager : DownloadManager
 		{
 			return;
 		}
-		this.DownloadItem(background, Globals.GetAssetBundleUrlConst() + background.GetFilePath(), ".jpg", null, delegate()
-		{
-			this.OnFailedBackground();
-		}, null, delegate(DownloadManagerItem dmi, UnityEngine.Texture2D t)
-		{
-			this.OnGetTextureBackground(dmi, t);
-		});
+		this.DownloadItem(background, Globals.GetAssetBundleUrlConst() + background.GetFilePath(), ".jpg", null, this.OnFailedBackground, null, this.OnGetTextureBackground);
 	}
 
 	public void OnFailedBackground()
@@ -36,13 +30,7 @@ public class ItemDownloadManager : DownloadManager
 		{
 			return;
 		}
-		this.DownloadItem(cardFrontSetItem, Globals.GetAssetBundleUrlConst() + cardFrontSetItem.GetFilePath(), ".png", null, delegate()
-		{
-			this.OnFailedCardFrontSet();
-		}, null, delegate(DownloadManagerItem dmi, UnityEngine.Texture2D t)
-		{
-			this.OnGetTextureCardFrontSet(dmi, t);
-		});
+		this.DownloadItem(cardFrontSetItem, Globals.GetAssetBundleUrlConst() + cardFrontSetItem.GetFilePath(), ".png", null, this.OnFailedCardFrontSet, null, this.OnGetTextureCardFrontSet);
 	}
 
 	public void OnFailedCardFrontSet()

@@ -16,18 +16,11 @@ public class NorvitiaAdBanner : MonoBehaviour
 	private WWW downloadingFile;
 
 	[HideInInspector]
-	public string PromoId;
+	public string PromoId = string.Empty;
 
-	private string openUrl;
+	private string openUrl = string.Empty;
 
-	private string imageUrl;
-
-	public NorvitiaAdBanner()
-	{
-		this.PromoId = string.Empty;
-		this.openUrl = string.Empty;
-		this.imageUrl = string.Empty;
-	}
+	private string imageUrl = string.Empty;
 
 	public void ButtonClickedAd()
 	{
@@ -113,7 +106,6 @@ public class NorvitiaAdBanner : MonoBehaviour
 	{
 		this.downloadingFile = new WWW(Globals.GetHttpsUrl(file));
 		yield return this.downloadingFile;
-		yield break;
 	}
 
 	private IEnumerator WaitForDownloadImage()
@@ -152,7 +144,6 @@ public class NorvitiaAdBanner : MonoBehaviour
 				}
 			}
 		}
-		yield break;
 	}
 
 	private string GetCachedPath(string URL)
